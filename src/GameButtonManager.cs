@@ -16,7 +16,7 @@ public class GameButtonManager : MonoBehaviour
 	/// <summary>
     /// クリック時
     /// </summary>
-	private void OnClick()
+	protected virtual void OnClick()
 	{
 		if(functionName == string.Empty)
 			return;

@@ -1,5 +1,4 @@
 using System.Collections;
-using HutongGames.PlayMaker;
 /// <summary>
 /// 特定のシーンでのみ使用するスクリプト群
 /// </summary>

@@ -27,6 +27,10 @@ public class Title : MonoBehaviour {
 	
 	}
 
+	public void goMain(){
+		Application.LoadLevel("MainScene");
+	}
+
 	void OnDestroy(){
 		
 		// goBtn and goLogo are never assigned here, so those Destroy calls receive null.

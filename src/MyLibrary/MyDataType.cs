@@ -1,8 +1,6 @@
 namespace MyLibrary
 {
 	using UnityEngine;
-	using HutongGames.PlayMaker;
-	using HutongGames.PlayMaker.Actions;
 
 	/// <summary>
 	/// Shared constants and static state that persist across scenes.
