@@ -1,0 +1,116 @@
+using System.Text.RegularExpressions;
+using MyLibrary;
+using UnityEngine;
+using Xunit;
+
+public class LibraryTests
+{
+	[Fact]
+	public void CsvLoadDropsLastLineAndColumn()
+	{
+		Play.Fresh();
+		TextAsset csv = (TextAsset)Resources.Load("csv/edvoice");
+		string[,] grid = MyCSVLoad.CSVLoad(csv);
+		Assert.Equal(csv.text.Split('\n').Length - 1, grid.GetLength(0));
+		Assert.Equal(6, grid.GetLength(1));
+		Assert.Equal("1", grid[0, 0]);
+		Assert.Equal("", grid[0, 3]);
+		Assert.Equal("END", grid[1, 3]);
+	}
+
+	[Fact]
+	public void InstanceUnderParentTakesScalableShift()
+	{
+		Play.Fresh();
+		Transform panel = new GameObject("Panel").transform;
+		try
+		{
+			MyNgui.Scalable.fScalableDiffPos = 20f;
+			GameObject go = MyMethod._ObjectInstanceStartRetrun("Prefabs/Title/Bg", panel, Vector3.one, new Vector3(5f, 10f, 0f));
+			Assert.Same(panel, go.transform.parent);
+			Assert.Equal(new Vector3(5f, 30f, 0f), go.transform.localPosition);
+			Assert.Equal("Bg(Clone)", go.name);
+		}
+		finally { MyNgui.Scalable.fScalableDiffPos = 0f; }
+		Assert.Equal(0.57, MyMethod.ToHalfAdjust(0.5652, 2));
+		Assert.Equal(-0.57, MyMethod.ToHalfAdjust(-0.5652, 2));
+	}
+
+	[Fact]
+	public void TutorialRecordPausesUntilStageEight()
+	{
+		Play.Fresh();
+		GameStatusMng gsm = new GameObject("GM").AddComponent<GameStatusMng>();
+		Assert.True(gsm.GSMNGPause());
+		gsm.setPPTutorial(7);
+		Assert.True(gsm.GSMNGPause());
+		gsm.setPPTutorial(9);
+		Assert.Equal(7, gsm.getPPTutorial());
+		gsm.setPPTutorial(8);
+		Assert.False(gsm.GSMNGPause());
+		Assert.False(gsm.getFirstEnemy());
+		gsm.setFirstEnemy();
+		Assert.True(gsm.getFirstEnemy());
+	}
+
+	[Fact]
+	public void FirstLaunchDateWrittenOnce()
+	{
+		Play.Fresh();
+		PlayerPrefs.SetString("gameStart", "2024/01/31 09:05");
+		GameSettingMng gsem = new GameObject("GM").AddComponent<GameSettingMng>();
+		Assert.Equal("2024/01/31 09:05", PlayerPrefs.GetString("gameStart"));
+		Play.Fresh();
+		new GameObject("GM").AddComponent<GameSettingMng>();
+		Assert.Matches(new Regex(@"^\d{4}/\d{2}/\d{2} \d{2}:\d{2}$"), PlayerPrefs.GetString("gameStart"));
+		gsem.AndroidLineUrl = "a";
+		gsem.iOSLineUrl = "i";
+		Assert.Equal("a", gsem.getLineURL());
+	}
+
+	[Fact]
+	public void AudioManagerBkPlaysOnItsTwoSources()
+	{
+		Play.Fresh();
+		AudioManagerBk bk = new GameObject("Sound").AddComponent<AudioManagerBk>();
+		Assert.Same(bk, AudioManagerBk.instance);
+		bk.playBGM("title");
+		bk.playSE("tap1");
+		AudioSource[] sources = bk.gameObject.GetComponents<AudioSource>();
+		Assert.Equal(2, sources.Length);
+		Assert.True(sources[0].isPlaying && sources[0].loop);
+		Assert.True(sources[1].isPlaying && !sources[1].loop);
+		bk.playSE("tap2", true);
+		Assert.True(sources[1].loop);
+	}
+
+	[Fact]
+	public void AudioManagerGroupsSetPlayStopDestroy()
+	{
+		Play.Fresh();
+		AudioManager am = new GameObject("AudioManager").AddComponent<AudioManager>();
+		am._BGM_SetData("BGM1", false, 0.5f, true);
+		am._BGM_Play("BGM1");
+		am._SE_Play("tap1");
+		am._SE_PlayVolume("jari", 0.3f, true);
+		am._VOICE_Play("System/Title");
+		AudioSource bgm = Play.Get<AudioSource>("AudioManager/BGM/BGM1");
+		Assert.True(bgm.isPlaying && bgm.loop);
+		Assert.Equal(0.5f, bgm.volume);
+		Assert.True(Play.Playing("SE", "jari") && Play.Get<AudioSource>("AudioManager/SE/jari").loop);
+		Assert.Equal(0f, am._VOICE_ReturnAudioLength("System/Title"));
+		am._SE_Stop(new[] { "jari" });
+		Assert.False(Play.Playing("SE", "jari"));
+		Assert.True(Play.Playing("SE", "tap1"));
+		am._SE_Destroy(new[] { "tap1" });
+		am._SE_Play("tap1");
+		Play.Wait(0.1f);
+		Assert.True(Play.Playing("SE", "tap1"));
+		am._Audio_StopALL();
+		Assert.False(bgm.isPlaying || Play.Go("AudioManager/VOICE").GetComponentInChildren<AudioSource>().isPlaying);
+		am._Audio_DestroyALL();
+		Play.Wait(0.1f);
+		Assert.Equal(0, Play.Go("AudioManager/SE").transform.childCount + Play.Go("AudioManager/BGM").transform.childCount + Play.Go("AudioManager/VOICE").transform.childCount);
+		Play.NoErrors();
+	}
+}
