@@ -264,7 +264,7 @@ namespace UnityEngine
 		public static MethodInfo FindMethod(Type type, string name, object value)
 		{
 			MethodInfo none = null;
-			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (m.Name != name) continue;
