@@ -42,11 +42,8 @@ public class CharaManager : MonoBehaviour {
 		// Int overload yields 8 or 9 seconds before the leg animation starts.
 		fRandoNo = Random.Range(8,10);
 		
-		AnimeName = "CharaStand@Leg";
-		
-		// Invoke reads AnimeName when it fires, not now; the Hair assignment below overwrites it,
-		// so this delayed call also plays Hair.
-		Invoke("playAnimation",fRandoNo);
+		// Leg has its own method: Invoke reads AnimeName only when it fires, after Hair is set below.
+		Invoke("playLegAnimation",fRandoNo);
 		
 		AnimeName = "CharaStand@Hair";
 		
@@ -156,9 +153,7 @@ public class CharaManager : MonoBehaviour {
 			
 			fRandoNo = Random.Range(1,3);
 			
-			AnimeName = "CharaStand@Leg";
-			
-			Invoke("playAnimation",fRandoNo);
+			Invoke("playLegAnimation",fRandoNo);
 			
 			break;
 		case 3:
@@ -186,6 +181,11 @@ public class CharaManager : MonoBehaviour {
 	//アニメーション再生
 	public void playAnimation(){
 		Am.Play(AnimeName);
+	}
+	
+	// Leaves AnimeName as it is, for the Hair call that fires after it.
+	void playLegAnimation(){
+		Am.Play("CharaStand@Leg");
 	}
 	
 	void OnPress(){
