@@ -101,7 +101,8 @@ public class GameDataMng : MonoBehaviour
     /// </summary>
 	public void changeResetFlg()
     {
-        // Toggles between two sprites; uisResetBtn is not assigned in this class.
+        // Toggles between two sprites of the reset button (goResetBtn, set by GameManager.Start).
+        uisResetBtn = goResetBtn.GetComponent<UISprite>();
         if(!resetFlg)
         {
             uisResetBtn.spriteName = "Button_ZoomCancel";
@@ -183,8 +184,8 @@ public class GameDataMng : MonoBehaviour
 	}
 	public void setTweetTime()
 	{
-		// Parts are joined without padding, so month 3 and day 7 add "37" after the year digits.
-		string sNowTime = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
+		// Zero-padded (20240307), so later dates always compare greater.
+		string sNowTime = DateTime.Now.ToString("yyyyMMdd");
 		PlayerPrefs.SetString( "sTweetTime" , sNowTime );
 		PlayerPrefs.Save();
 	}
@@ -195,7 +196,7 @@ public class GameDataMng : MonoBehaviour
 	}
 	public void setLineTime()
 	{
-		string sNowTime = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
+		string sNowTime = DateTime.Now.ToString("yyyyMMdd");
 		PlayerPrefs.SetString( "sLineTime" , sNowTime );
 		PlayerPrefs.Save();
 	}

@@ -496,7 +496,7 @@ public class GameManager : MonoBehaviour {
 		
 		if(bDebugFlg)
 		{
-			goResetBtn = MyMethod._ObjectInstanceStartRetrun("Prefabs/Common/BtnResetWigdet",goUIPanel.transform);
+			goResetBtn = gDM.goResetBtn = MyMethod._ObjectInstanceStartRetrun("Prefabs/Common/BtnResetWigdet",goUIPanel.transform);
 		}
 		
 		
@@ -2193,9 +2193,8 @@ public class GameManager : MonoBehaviour {
 			return true;
 		}
 		
-		// The date is joined without zero padding, so 2024-1-15 becomes "2024115". Comparisons are
-		// only as sound as the format gDM saves in.
-		string nowDate = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString();
+		// Zero-padded like gDM saves it, so 2024-1-15 becomes "20240115".
+		string nowDate = System.DateTime.Now.ToString("yyyyMMdd");
 		// A saved date on or after today means the reward was already claimed today, so it is not
 		// offered again.
 		if(int.Parse(getDate) >= int.Parse(nowDate))
@@ -2230,7 +2229,7 @@ public class GameManager : MonoBehaviour {
 			return true;
 		}
 		
-		string nowDate = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString();
+		string nowDate = System.DateTime.Now.ToString("yyyyMMdd");
 		if(int.Parse(getDate) >= int.Parse(nowDate))
 		{
 			return false;
