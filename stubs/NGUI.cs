@@ -338,7 +338,7 @@ public class TweenScale : UITweener
 }
 
 /// <summary>
-/// The root of a UI: how it scales to the screen. Holds the settings only.
+/// The root of a UI: scales itself to the screen's height.
 /// </summary>
 public class UIRoot : MonoBehaviour
 {
@@ -354,6 +354,18 @@ public class UIRoot : MonoBehaviour
 	public int manualHeight = 720;
 	public int minimumHeight = 320;
 	public int maximumHeight = 1536;
+
+	void Awake()
+	{
+		Update();
+	}
+
+	// The screen is 2 world units high, so the positions under the root are pixels.
+	void Update()
+	{
+		float fHeight = scalingStyle == Scaling.FixedSize || scalingStyle == Scaling.Constrained ? manualHeight : Mathf.Clamp(Screen.height, minimumHeight, maximumHeight);
+		transform.localScale = Vector3.one * (2f / fHeight);
+	}
 }
 
 /// <summary>

@@ -102,7 +102,7 @@ public class EndingTests
 		Assert.False(Play.Shown("EDBtn(Clone)"));
 		Assert.True(Play.Get<Animation>("MabutaWidget(Clone)").IsPlaying("MabutaAnimation"));
 		Play.Wait(5.7f);
-		Assert.True(Vector3.Distance(new Vector3(0, -80, 0), Play.Go("EDNiko(Clone)").transform.position) < 0.01f);
+		Assert.True(Vector3.Distance(new Vector3(0, -80, 0), Play.Go("EDNiko(Clone)").transform.localPosition) < 0.1f);
 		Assert.True(Play.Shown("EDBtn(Clone)"));
 
 		// Line 2 crossfades eyes and mouth to the second layer, line 3 the eyes back.

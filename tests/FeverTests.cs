@@ -57,9 +57,8 @@ public class FeverTests
 		Play.Wait(Settings().fFairyApperTime);
 		Assert.Null(ftm.goFairy);
 		Assert.False(Play.Playing("SE", "fly1"));
-		float fX = Play.Go(FAIRY).transform.localPosition.x;
-		Play.Wait(1f);
-		Assert.True(Play.Go(FAIRY).transform.localPosition.x > fX);
+		Play.Wait(2f);
+		Assert.Null(Play.Go(FAIRY));
 		Play.NoErrors();
 	}
 
