@@ -111,7 +111,7 @@ namespace UnityEngine
 		static int iSeed;
 		public static int seed { get { return iSeed; } set { iSeed = value; rnd = new System.Random(value); } }
 		public static int Range(int min, int max) { return max <= min ? min : rnd.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)rnd.NextDouble() * (max - min); }
+		public static float Range(float min, float max) { return min + (float)(rnd.Next(int.MaxValue) / (double)(int.MaxValue - 1)) * (max - min); }
 		public static float value { get { return (float)rnd.NextDouble(); } }
 	}
 }

@@ -6,7 +6,7 @@ public class FeverTests
 	const string FAIRY = "Panel/Fairy(Clone)";
 
 	// MainScene past the tutorial, with the given charges; the title takes about 5.5 s.
-	static FeverTimeManager Main(int iFirstMovie, int iSuper = 0, int iFever = 0)
+	static FeverTimeManager Begin(int iFirstMovie, int iSuper = 0, int iFever = 0)
 	{
 		Play.Fresh();
 		PlayerPrefs.SetInt("iTutorialEndFlg", 1);
@@ -30,7 +30,7 @@ public class FeverTests
 	[Fact]
 	public void FairyComesPausesForItsIntroOpensTheRewardAndLeaves()
 	{
-		FeverTimeManager ftm = Main(0);
+		FeverTimeManager ftm = Begin(0);
 		Play.Wait(Settings().fFairyTime);
 		Assert.False(Play.Shown(FAIRY));
 		Play.Wait(6f);
@@ -65,7 +65,7 @@ public class FeverTests
 	[Fact]
 	public void VideoAddsSuperFeverAndClosingResumes()
 	{
-		FeverTimeManager ftm = Main(1, 0, 1);
+		FeverTimeManager ftm = Begin(1, 0, 1);
 		Play.Wait(Settings().fFairyTime + 6f);
 		Play.Click(FAIRY);
 		Assert.False(Play.Shown("FeverBtn(Clone)"));
@@ -90,7 +90,7 @@ public class FeverTests
 	[Fact]
 	public void FeverAndSuperFeverMultiplyTapsUntilTheyEnd()
 	{
-		FeverTimeManager ftm = Main(1, 1, 2);
+		FeverTimeManager ftm = Begin(1, 1, 2);
 		GameSettingMng gsm = Settings();
 		Play.Wait(6f);
 		Assert.Equal("2", Play.Get<UILabel>("FeverBtn(Clone)/Text1").text);
