@@ -1,5 +1,4 @@
 // Endings (job 10), the true ending (11) and the gallery (15), played as the player does.
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,21 +7,13 @@ public class EndingTests
 {
 	static GameManager Gm { get { return Play.Get<GameManager>("GameManager"); } }
 
-	// The BGM callBgAndBGM/PlayBGM choose for this hour.
-	static string HourBgm()
-	{
-		int h = DateTime.Now.Hour;
-		return h >= 6 && h < 17 ? "BGM1" : h >= 17 && h < 19 ? "BGM2" : "BGM3";
-	}
-
 	static string EdLine() { return Gm.GCtalkingframemanager.goSerifED.transform.FindChild("Text").GetComponent<UILabel>().text; }
 
 	// Tutorial done, items 0..4 broken, item 5 (endurance 10) one tap from breaking.
 	static void LastItemLeft(params string[] edKeys)
 	{
-		Play.Fresh();
-		PlayerPrefs.SetInt("iTutorialEndFlg", 1);
-		for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("iItem" + i + "Break", 1);
+		Play.PastTutorial();
+		for (int i = 1; i < 5; i++) PlayerPrefs.SetInt("iItem" + i + "Break", 1);
 		PlayerPrefs.SetInt("iItem 5TapValue", 9);
 		foreach (string key in edKeys) PlayerPrefs.SetInt(key, 1);
 		Play.Load("MainScene");
@@ -68,9 +59,8 @@ public class EndingTests
 		Play.NoErrors();
 
 		// Quit during an ending: the next start resets the items.
-		Play.Fresh();
-		PlayerPrefs.SetInt("iTutorialEndFlg", 1);
-		for (int i = 0; i < 6; i++) PlayerPrefs.SetInt("iItem" + i + "Break", 1);
+		Play.PastTutorial();
+		for (int i = 1; i < 6; i++) PlayerPrefs.SetInt("iItem" + i + "Break", 1);
 		PlayerPrefs.SetInt("resetFlg", 1);
 		Play.Load("MainScene");
 		Play.Wait(3.2f);
@@ -127,7 +117,7 @@ public class EndingTests
 		Assert.Null(Play.Go("EDNiko(Clone)"));
 		Assert.Null(Play.Go("ED6Logo(Clone)"));
 		Assert.Null(Play.Go("EDMask(Clone)"));
-		Assert.True(Play.Playing("BGM", HourBgm()));
+		Assert.True(Play.Playing("BGM", Play.HourBgm()));
 		Assert.True(Play.Shown("GalleryBg(Clone)"));
 		Play.NoErrors();
 	}
@@ -135,9 +125,7 @@ public class EndingTests
 	[Fact]
 	public void GalleryLocksReplaysAndGoesBack()
 	{
-		Play.Fresh();
-		PlayerPrefs.SetInt("iTutorialEndFlg", 1);
-		PlayerPrefs.SetInt("iItem0Break", 1);
+		Play.PastTutorial();
 		PlayerPrefs.SetInt("ED1", 1);
 		PlayerPrefs.SetInt("ED3", 1);
 		Play.Load("MainScene");
@@ -159,7 +147,7 @@ public class EndingTests
 		Play.Wait(1.1f);
 		Assert.Null(Play.Go("ED1(Clone)"));
 		Assert.Null(Play.Go("BtnClearResetWigdet(Clone)"));
-		Assert.True(Play.Playing("BGM", HourBgm()));
+		Assert.True(Play.Playing("BGM", Play.HourBgm()));
 		Assert.True(Play.Shown("GalleryBg(Clone)"));
 
 		Play.Click("BackBtn(Clone)");

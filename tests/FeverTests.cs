@@ -8,9 +8,7 @@ public class FeverTests
 	// MainScene past the tutorial, with the given charges; the title takes about 5.5 s.
 	static FeverTimeManager Begin(int iFirstMovie, int iSuper = 0, int iFever = 0)
 	{
-		Play.Fresh();
-		PlayerPrefs.SetInt("iTutorialEndFlg", 1);
-		PlayerPrefs.SetInt("iItem0Break", 1);
+		Play.PastTutorial();
 		PlayerPrefs.SetInt("iFirstMovieFlg", iFirstMovie);
 		PlayerPrefs.SetInt("iSuperFeverNum", iSuper);
 		PlayerPrefs.SetInt("iFeverNum", iFever);
@@ -19,13 +17,6 @@ public class FeverTests
 	}
 
 	static GameSettingMng Settings() { return Play.Get<GameSettingMng>("GameManager"); }
-
-	// The BGM of the hour (GameManager.PlayBGM).
-	static string Bgm()
-	{
-		int h = System.DateTime.Now.Hour;
-		return h >= 6 && h < 17 ? "BGM1" : h >= 17 && h < 19 ? "BGM2" : "BGM3";
-	}
 
 	[Fact]
 	public void FairyComesPausesForItsIntroOpensTheRewardAndLeaves()
@@ -76,7 +67,7 @@ public class FeverTests
 		Assert.False(Play.Shown("MoviePanel(Clone)"));
 		Assert.Equal(1, PlayerPrefs.GetInt("iSuperFeverNum"));
 		Assert.True(ftm.bTimeAddFlg);
-		Assert.True(Play.Playing("BGM", Bgm()));
+		Assert.True(Play.Playing("BGM", Play.HourBgm()));
 		Play.Wait(0.3f);
 		Assert.Equal("1", Play.Get<UILabel>("SuperFeverBtn(Clone)/Text1").text);
 		Assert.True(Play.Shown("FeverBtn(Clone)"));
@@ -106,7 +97,7 @@ public class FeverTests
 		Play.Wait(gsm.fFeverTime / 2 + 0.1f);
 		Assert.Equal(1, gsm.iTapKeisu);
 		Assert.False(Play.Shown("Waku(Clone)"));
-		Assert.True(Play.Playing("BGM", Bgm()));
+		Assert.True(Play.Playing("BGM", Play.HourBgm()));
 		Assert.True(Play.Shown("FeverBtn(Clone)"));
 
 		// An ending seen: the super fever ends on the clear factor.

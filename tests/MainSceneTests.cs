@@ -8,9 +8,7 @@ public class MainSceneTests
 	// MainScene past the tutorial with the given items broken, run through the title (about 5.3 s).
 	static GameManager Begin(string prefsFile = null, params int[] broken)
 	{
-		Play.Fresh(prefsFile);
-		PlayerPrefs.SetInt("iTutorialEndFlg", 1);
-		PlayerPrefs.SetInt("iItem0Break", 1);
+		Play.PastTutorial(prefsFile);
 		foreach (int i in broken) PlayerPrefs.SetInt("iItem" + i + "Break", 1);
 		Play.Load("MainScene");
 		Play.Wait(6f);
@@ -40,9 +38,7 @@ public class MainSceneTests
 	[Fact]
 	public void StartShowsTitleThenBackgroundBgmFeverButtonsGreetingAndTimers()
 	{
-		Play.Fresh();
-		PlayerPrefs.SetInt("iTutorialEndFlg", 1);
-		PlayerPrefs.SetInt("iItem0Break", 1);
+		Play.PastTutorial();
 		PlayerPrefs.SetInt("iFeverNum", 2);
 		PlayerPrefs.SetInt("iSuperFeverNum", 1);
 		Play.Load("MainScene");
@@ -54,7 +50,7 @@ public class MainSceneTests
 		Assert.True(Play.Playing("VOICE", "System/Title"));
 		Play.Wait(1.5f);
 		int h = System.DateTime.Now.Hour;
-		string n = h >= 6 && h < 17 ? "1" : h >= 17 && h < 19 ? "2" : "3";
+		string n = Play.HourBgm().Substring(3);
 		Assert.True(Play.Shown("Bg" + n + "(Clone)"));
 		Assert.True(Play.Playing("BGM", "BGM" + n));
 		Assert.Equal("2", Play.Get<UILabel>("FeverBtn(Clone)/Text1").text);

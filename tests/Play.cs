@@ -23,6 +23,21 @@ static class Play
 
 	public static void Scene(string scene, string prefsFile = null) { Fresh(prefsFile); Load(scene); }
 
+	/// <summary>A fresh engine with prefs past the tutorial (item 0 broken); more can be set before Load.</summary>
+	public static void PastTutorial(string prefsFile = null)
+	{
+		Fresh(prefsFile);
+		PlayerPrefs.SetInt("iTutorialEndFlg", 1);
+		PlayerPrefs.SetInt("iItem0Break", 1);
+	}
+
+	/// <summary>The BGM that GameManager chooses for this hour.</summary>
+	public static string HourBgm()
+	{
+		int h = System.DateTime.Now.Hour;
+		return h >= 6 && h < 17 ? "BGM1" : h >= 17 && h < 19 ? "BGM2" : "BGM3";
+	}
+
 	public static GameObject Go(string path) { return Host.FindPath(path); }
 	public static T Get<T>(string path) where T : class { GameObject go = Host.FindPath(path); return go == null ? null : go.GetComponent<T>(); }
 	public static bool Shown(string path) { GameObject go = Host.FindPath(path); return go != null && go.activeInHierarchy; }

@@ -7,18 +7,10 @@ public class SettingsTests
 {
 	static GameManager Gm { get { return Play.Get<GameManager>("GameManager"); } }
 
-	static string HourBgm()
-	{
-		int h = DateTime.Now.Hour;
-		return h >= 6 && h < 17 ? "BGM1" : h >= 17 && h < 19 ? "BGM2" : "BGM3";
-	}
-
 	// Tutorial skipped by prefs; extra sets more prefs before the scene loads.
 	static void Start(Action extra = null)
 	{
-		Play.Fresh();
-		PlayerPrefs.SetInt("iTutorialEndFlg", 1);
-		PlayerPrefs.SetInt("iItem0Break", 1);
+		Play.PastTutorial();
 		if (extra != null) extra();
 		Play.Load("MainScene");
 		Play.Wait(6f);
@@ -66,11 +58,11 @@ public class SettingsTests
 	public void SoundOffStopsSoundUntilOn()
 	{
 		Start();
-		Assert.True(Play.Playing("BGM", HourBgm()));
+		Assert.True(Play.Playing("BGM", Play.HourBgm()));
 		Open();
 		Play.Click("SettingPanel(Clone)/Btn/Sound");
 		Assert.Equal("button_off", Play.Sprite("SettingPanel(Clone)/Btn/Sound"));
-		Assert.False(Play.Playing("BGM", HourBgm()));
+		Assert.False(Play.Playing("BGM", Play.HourBgm()));
 		Close();
 		Assert.False(Play.Playing("SE", "Cancel"));
 		Play.Click("Item1(Clone)");
@@ -81,7 +73,7 @@ public class SettingsTests
 		Assert.Equal("button_off", Play.Sprite("SettingPanel(Clone)/Btn/Sound"));
 		Play.Click("SettingPanel(Clone)/Btn/Sound");
 		Assert.Equal("button_on", Play.Sprite("SettingPanel(Clone)/Btn/Sound"));
-		Assert.True(Play.Playing("BGM", HourBgm()));
+		Assert.True(Play.Playing("BGM", Play.HourBgm()));
 		Play.NoErrors();
 	}
 
@@ -130,9 +122,7 @@ public class SettingsTests
 	[Fact]
 	public void DebugResetClearsProgressAndReloads()
 	{
-		Play.Fresh();
-		PlayerPrefs.SetInt("iTutorialEndFlg", 1);
-		PlayerPrefs.SetInt("iItem0Break", 1);
+		Play.PastTutorial();
 		PlayerPrefs.SetInt("iItem2Break", 1);
 		PlayerPrefs.SetInt("ED1", 1);
 		PlayerPrefs.SetInt("iFeverNum", 3);
