@@ -75,7 +75,5 @@ namespace UnityEngine
 		public bool IsInvoking(string methodName) { return invokes.Exists(i => i.Key == methodName); }
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
 		public void CancelInvoke() { invokes.Clear(); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

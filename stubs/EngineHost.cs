@@ -63,14 +63,6 @@ namespace UnityEngine
 			foreach (GameObject go in created) WakeUp(go);
 		}
 
-		/// <summary>Adds the objects of a layout file to the running scene (a scene's extra part).</summary>
-		public static List<GameObject> AddLayout(string file)
-		{
-			List<GameObject> created = Layout.Read(file, false);
-			foreach (GameObject go in created) WakeUp(go);
-			return created;
-		}
-
 		static void UnloadScene()
 		{
 			List<GameObject> all = AllObjects().ToList();
@@ -191,7 +183,7 @@ namespace UnityEngine
 			return AllObjects().SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
 		}
 
-		public static string PathOf(GameObject go)
+		internal static string PathOf(GameObject go)
 		{
 			return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
 		}
@@ -261,7 +253,7 @@ namespace UnityEngine
 		}
 
 		// Methods are found by name on any visibility, the most derived first.
-		public static MethodInfo FindMethod(Type type, string name, object value)
+		internal static MethodInfo FindMethod(Type type, string name, object value)
 		{
 			MethodInfo none = null;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
@@ -279,7 +271,7 @@ namespace UnityEngine
 			return t.IsInstanceOfType(value) || value is IConvertible && t.IsPrimitive;
 		}
 
-		public static object Invoke(object target, MethodInfo m, object value)
+		internal static object Invoke(object target, MethodInfo m, object value)
 		{
 			ParameterInfo[] ps = m.GetParameters();
 			object[] args = new object[ps.Length];
@@ -349,7 +341,6 @@ namespace UnityEngine
 		internal static double dTime;
 		/// <summary>A fixed frame step.</summary>
 		public static float deltaTime = 1f / 30f;
-		public static float time { get { return (float)dTime; } }
 	}
 
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
@@ -364,7 +355,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static bool isPlaying { get { return true; } }
-		public static string loadedLevelName { get { return Host.SceneName; } }
 		/// <summary>The scene changes at the end of the frame.</summary>
 		public static void LoadLevel(string name) { Host.RequestScene(name); }
 		public static void OpenURL(string url) { Host.Print("OpenURL: " + url); }
@@ -373,7 +363,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Host.Print(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Host.Print("Warning: " + message); }
 		public static void LogError(object message) { Host.Print("Error: " + message); }
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0f) {}
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
@@ -45,20 +44,6 @@ namespace UnityEngine
 		}
 		public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
 
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float r = (float)(180.0 / Math.PI);
-				float sx = 2f * (w * x - y * z);
-				float ex = (float)Math.Asin(Mathf.Clamp(sx, -1f, 1f));
-				float ey = (float)Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y));
-				float ez = (float)Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z));
-				return new Vector3(Wrap(ex * r), Wrap(ey * r), Wrap(ez * r));
-			}
-		}
-		static float Wrap(float a) { a %= 360f; if (a < 0) a += 360f; return (float)Math.Round(a, 3) % 360f; }
-
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)
@@ -78,7 +63,6 @@ namespace UnityEngine
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1f) {}
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##}, {3:0.##})", r, g, b, a); }
 	}
@@ -112,6 +96,5 @@ namespace UnityEngine
 		public static int seed { get { return iSeed; } set { iSeed = value; rnd = new System.Random(value); } }
 		public static int Range(int min, int max) { return max <= min ? min : rnd.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)(rnd.Next(int.MaxValue) / (double)(int.MaxValue - 1)) * (max - min); }
-		public static float value { get { return (float)rnd.NextDouble(); } }
 	}
 }

@@ -21,7 +21,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Kept in a plain file that the host names: one line a key, "int|float|string TAB key TAB value".
+	/// Kept in a plain file that the host names: one line a key, "int|string TAB key TAB value".
 	/// Written by Save() and on quit.
 	/// </summary>
 	public static class PlayerPrefs
@@ -38,7 +38,6 @@ namespace UnityEngine
 				if (p.Length < 3) continue;
 				string v = string.Join("\t", p.Skip(2));
 				if (p[0] == "int") prefs[p[1]] = int.Parse(v, CultureInfo.InvariantCulture);
-				else if (p[0] == "float") prefs[p[1]] = float.Parse(v, CultureInfo.InvariantCulture);
 				else prefs[p[1]] = v;
 			}
 		}
@@ -47,7 +46,7 @@ namespace UnityEngine
 		public static IEnumerable<string> Lines()
 		{
 			foreach (var kv in prefs.OrderBy(k => k.Key, StringComparer.Ordinal))
-				yield return (kv.Value is int ? "int" : kv.Value is float ? "float" : "string") + "\t" + kv.Key + "\t" + Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+				yield return (kv.Value is int ? "int" : "string") + "\t" + kv.Key + "\t" + Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
 		}
 
 		public static void Save()
@@ -56,12 +55,9 @@ namespace UnityEngine
 		}
 
 		public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-		public static void DeleteAll() { prefs.Clear(); }
 		public static void SetInt(string key, int value) { prefs[key] = value; }
-		public static void SetFloat(string key, float value) { prefs[key] = value; }
 		public static void SetString(string key, string value) { prefs[key] = value ?? ""; }
 		public static int GetInt(string key, int defaultValue = 0) { object v; return prefs.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { object v; return prefs.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object v; return prefs.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 	}
 

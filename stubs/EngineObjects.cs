@@ -29,7 +29,6 @@ namespace UnityEngine
 			if (Dead(obj)) return;
 			Host.QueueDestroy(obj, t);
 		}
-		public static void DestroyImmediate(Object obj) { if (!Dead(obj)) Host.DestroyNow(obj); }
 
 		public static Object Instantiate(Object original)
 		{
@@ -42,14 +41,6 @@ namespace UnityEngine
 			Host.WakeUp(clone);
 			if (original is Component) return clone.GetComponent(original.GetType());
 			return clone;
-		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Instantiate(original);
-			GameObject go = o as GameObject ?? ((Component)o).gameObject;
-			go.transform.position = position;
-			go.transform.rotation = rotation;
-			return o;
 		}
 	}
 
@@ -131,8 +122,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		public static GameObject Find(string name)
 		{
 			string sPath = name.TrimStart('/');
@@ -165,7 +154,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public T GetComponent<T>() where T : class { return mGameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
-		public T GetComponentInChildren<T>() where T : class { return mGameObject.GetComponentInChildren<T>(); }
 		public void SendMessage(string methodName, object value = null) { mGameObject.SendMessage(methodName, value); }
 	}
 
@@ -219,16 +207,13 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform Find(string path) { return FindChild(path); }
 
 		public Quaternion rotation
 		{
 			get { return mParent == null ? localRotation : mParent.rotation * localRotation; }
 			set { localRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 lossyScale { get { return mParent == null ? localScale : Vector3.Scale(mParent.lossyScale, localScale); } }
+		public Vector3 eulerAngles { set { rotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{

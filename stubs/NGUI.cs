@@ -186,12 +186,6 @@ public abstract class UITweener : MonoBehaviour
 	// +1 forward, -1 back (PingPong's way home).
 	float mDirection = 1f;
 
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
-
 	void Update()
 	{
 		float fStep = duration > 0f ? Time.deltaTime / duration : 1f;
