@@ -47,12 +47,11 @@ public class AudioManager : MonoBehaviour
 		asBGM.loop = loop;
 	}
 
-	// Plays a BGM (set up with the defaults if _BGM_SetData was not called).
+	// Plays a BGM set up by _BGM_SetData.
 	public void _BGM_Play(string name)
 	{
-		if (!findSource(dicBGM, name)) _BGM_SetData(name, false);
-
-		if (isSoundOn()) findSource(dicBGM, name).Play();
+		AudioSource asBGM = findSource(dicBGM, name);
+		if (asBGM && isSoundOn()) asBGM.Play();
 	}
 
 	// bUnusedFlg is kept for the callers' signature; nothing reads it.

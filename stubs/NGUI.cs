@@ -166,7 +166,7 @@ public class UISpriteAnimation : MonoBehaviour
 /// <summary>
 /// Base of the tweens: runs a factor from 0 to 1 over duration seconds of game time while
 /// enabled and samples the tween there. Once stops at the end (disables itself and tells
-/// eventReceiver's callWhenFinished); Loop starts over; PingPong runs back and forth.
+/// eventReceiver's callWhenFinished); PingPong runs back and forth.
 /// </summary>
 public abstract class UITweener : MonoBehaviour
 {
@@ -202,10 +202,6 @@ public abstract class UITweener : MonoBehaviour
 					eventReceiver.SendMessage(callWhenFinished, this);
 				return;
 			}
-		}
-		else if (style == Style.Loop)
-		{
-			if (mFactor > 1f) mFactor -= (float)Math.Floor(mFactor);
 		}
 		else
 		{

@@ -189,9 +189,6 @@ public class iTween : MonoBehaviour
 		float fRate = fElapsed / fTime;
 		switch (ltLoop)
 		{
-		case LoopType.loop:
-			setPosition(pointAt(fRate - (float)Math.Floor(fRate)));
-			break;
 		case LoopType.pingPong:
 			float fLeg = fRate % 2f;
 			setPosition(pointAt(fLeg > 1f ? 2f - fLeg : fLeg));
