@@ -9,12 +9,12 @@ public class EndingTests
 
 	static string EdLine() { return Gm.GCtalkingframemanager.goSerifED.transform.FindChild("Text").GetComponent<UILabel>().text; }
 
-	// Tutorial done, items 0..4 broken, item 5 (endurance 10) one tap from breaking.
+	// Tutorial done, items 0..4 broken, item 5 (endurance 30) one tap from breaking.
 	static void LastItemLeft(params string[] edKeys)
 	{
 		Play.PastTutorial();
 		for (int i = 1; i < 5; i++) PlayerPrefs.SetInt("iItem" + i + "Break", 1);
-		PlayerPrefs.SetInt("iItem 5TapValue", 9);
+		PlayerPrefs.SetInt("iItem 5TapValue", 29);
 		foreach (string key in edKeys) PlayerPrefs.SetInt(key, 1);
 		Play.Load("MainScene");
 		Play.Wait(6f);
@@ -53,9 +53,9 @@ public class EndingTests
 		Assert.Equal(0, PlayerPrefs.GetInt("resetFlg"));
 		Assert.Equal(0, PlayerPrefs.GetInt("iItem5Break"));
 		Assert.True(Play.Shown("CharaStand(Clone)"));
-		Assert.Equal("10", Play.Get<UILabel>("Counter5(Clone)/Number").text);
+		Assert.Equal("30", Play.Get<UILabel>("Counter5(Clone)/Number").text);
 		Play.Click("Item5(Clone)");
-		Assert.Equal("8", Play.Get<UILabel>("Counter5(Clone)/Number").text);	// cleared: 2 a tap
+		Assert.Equal("28", Play.Get<UILabel>("Counter5(Clone)/Number").text);	// cleared: 2 a tap
 		Play.NoErrors();
 
 		// Quit during an ending: the next start resets the items.

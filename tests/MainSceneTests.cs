@@ -98,9 +98,9 @@ public class MainSceneTests
 		Assert.Null(Play.Go("TutorialEndPanel(Clone)"));
 		Assert.Null(Play.Go("Cursor(Clone)"));
 		Assert.True(Play.Get<BoxCollider>("BtnSettingWigdet(Clone)").enabled);
-		for (int i = 1; i <= 5; i++) Assert.Equal("10", Counter(i));
+		for (int i = 1; i <= 5; i++) Assert.Equal("30", Counter(i));
 		Tap(1, 1);
-		Assert.Equal("9", Counter(1));
+		Assert.Equal("29", Counter(1));
 		Play.NoErrors();
 	}
 
@@ -109,17 +109,17 @@ public class MainSceneTests
 	{
 		GameManager gm = Begin();
 		Tap(1, 1);
-		Assert.Equal("9", Counter(1));
-		Assert.Equal(0.9f, Play.Get<UISprite>("Counter1(Clone)/Guage").fillAmount, 3);
+		Assert.Equal("29", Counter(1));
+		Assert.Equal(29f / 30f, Play.Get<UISprite>("Counter1(Clone)/Guage").fillAmount, 3);
 		Assert.Contains(Enumerable.Range(1, 4), i => Play.Playing("SE", "tap" + i));
 		Row(gm.GCtalkingframemanager.stLoadTextItemTapVoice, "ItemTap/ItemTapVoice");
 		Assert.Equal(1, PlayerPrefs.GetInt("iItem 1TapValue"));
-		Tap(1, 7);
+		Tap(1, 23);
 		Assert.Null(Play.Go("Item1(Clone)"));
 		Assert.True(Play.Shown("ArmLeftWidget/Item1_Break(Clone)"));
 		Assert.Equal(gm.GCtalkingframemanager.stLoadTextItemImgChangeVoice[0, 1], Said());
 		Assert.Equal(9, PlayerPrefs.GetInt("iItem1Break"));
-		Tap(1, 2);
+		Tap(1, 6);
 		Assert.Equal("0", Counter(1));
 		Play.Wait(3.7f);
 		Assert.Null(Play.Go("Item1_Break(Clone)"));
@@ -140,27 +140,40 @@ public class MainSceneTests
 		Assert.True(Anim().IsPlaying("CharaStand@Move"));
 		Assert.True(Play.Playing("SE", "puyon1"));
 		Row(gm.GCtalkingframemanager.stLoadTextGirlTapVoice, "GirlTap/GirlTapVoice");
-		Assert.Single(Enumerable.Range(1, 5), i => Counter(i) == "9");
+		Assert.Single(Enumerable.Range(1, 5), i => Counter(i) == "29");
 		Play.NoErrors();
 	}
 
 	[Fact]
-	public void IdleAutoMoveTapsWithAnAutoLineAndBodyAnimations()
+	public void IdleAutoMoveTapsWithAutoAndHourLinesBodyAnimationsAndLegStruggle()
 	{
-		// Items 1 to 4 broken: the pool holds item 5 alone.
-		GameManager gm = Begin(null, 1, 2, 3, 4);
-		// The idle timer runs from about 5.3 s, so the move comes at about 13.4 s.
+		// Items 1 to 4 broken (item 2 frees the legs): the pool holds item 5 alone, at tap value 11.
+		Play.PastTutorial();
+		for (int i = 1; i < 5; i++) PlayerPrefs.SetInt("iItem" + i + "Break", 1);
+		PlayerPrefs.SetInt("iItem 5TapValue", 11);
+		Play.Load("MainScene");
+		Play.Wait(6f);
+		GameManager gm = Play.Get<GameManager>("GameManager");
+		// The idle timer runs from about 5.3 s, so the move comes at about fAutoMoveTime + 5.4 s.
 		Play.Wait(gm.gSEM.fAutoMoveTime - 1.2f);
 		Assert.False(Play.Playing("SE", "jari"));
 		Play.Wait(1f);
 		Assert.True(Play.Playing("SE", "jari"));
-		Assert.Equal("10", Counter(5));
+		Assert.Equal("19", Counter(5));
 		Play.Wait(1.2f);
-		Assert.Equal("9", Counter(5));
+		Assert.Equal("18", Counter(5));
 		Assert.True(Anim().IsPlaying("CharaStand@BodySlide"));
 		Row(gm.GCtalkingframemanager.stLoadTextAutoVoice, "Auto/AutoVoice");
+		// The 12th tap with item 2 broken: the legs struggle.
+		Assert.True(Play.Get<UISpriteAnimation>("LegLeft").enabled);
 		Play.Wait(2.2f);
 		Assert.True(Anim().IsPlaying("CharaStand@Body"));
+		Assert.False(Play.Get<UISpriteAnimation>("LegLeft").enabled);
+
+		// Two taps to 14: the next auto tap, at 15, says the hour's line.
+		Tap(5, 2);
+		for (int f = 0; f < 30 * 30 && Counter(5) != "15"; f++) Play.Wait(1f / 30f);
+		Row(gm.GCtalkingframemanager.stLoadTextHourVoice, "System/Hour");
 		Play.NoErrors();
 	}
 
@@ -175,12 +188,12 @@ public class MainSceneTests
 
 		Transform eye = Play.Go("EyeLeftWidget").transform;
 		Vector3 rest = eye.localPosition;
-		// Within 30 s: a blink (its closed frame) and an eye move.
+		// A blink (its closed frame) before the first auto move (its jari SE), and an eye move within 90 s.
 		bool bBlink = false, bEyes = false;
-		for (int f = 0; f < 30 * 30 && !(bBlink && bEyes); f++)
+		for (int f = 0; f < 90 * 30 && !(bBlink && bEyes); f++)
 		{
 			Play.Wait(1f / 30f);
-			bBlink |= Play.Sprite("FaceGroup/Mabuta") == "face_mabuta_3";
+			bBlink |= Play.Sprite("FaceGroup/Mabuta") == "face_mabuta_3" && !Play.Playing("SE", "jari");
 			bEyes |= eye.localPosition != rest;
 		}
 		Assert.True(bBlink);
@@ -195,8 +208,8 @@ public class MainSceneTests
 		try
 		{
 			Begin(file);
-			Tap(2, 9);
-			Tap(1, 10);
+			Tap(2, 29);
+			Tap(1, 30);
 			Play.Wait(4f);
 			Host.Quit();
 
@@ -207,7 +220,7 @@ public class MainSceneTests
 			Assert.True(Play.Shown("BtnSettingWigdet(Clone)"));
 			Assert.True(Play.Shown("LegLeftWidget/Item2_Break(Clone)"));
 			Assert.Equal("1", Counter(2));
-			Assert.Equal(0.1f, Play.Get<UISprite>("Counter2(Clone)/Guage").fillAmount, 3);
+			Assert.Equal(1f / 30f, Play.Get<UISprite>("Counter2(Clone)/Guage").fillAmount, 3);
 			Assert.Null(Play.Go("Item1(Clone)"));
 			Assert.Null(Play.Go("Counter1(Clone)"));
 			Assert.True(Play.Shown("ArmLock"));
