@@ -87,9 +87,9 @@ public class iTween : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shakes target's local position by up to x/y/z each way, every frame for time seconds after
-	/// delay, then puts it back where it started. A new shake takes over a running one (and its
-	/// start, so shakes do not drift).
+	/// Shakes target by up to x/y/z each way (world units, local ones with isLocal), every frame for
+	/// time seconds after delay, then puts it back where it started. A new shake takes over a
+	/// running one (and its start, so shakes do not drift).
 	/// </summary>
 	public static void ShakePosition(GameObject target, Hashtable args)
 	{
@@ -114,6 +114,7 @@ public class iTween : MonoBehaviour
 		itShake.bOriginFlg = bOriginFlg;
 		itShake.bShakeFlg = true;
 		itShake.v3Amount = new Vector3(readFloat(args, "x") ?? 0f, readFloat(args, "y") ?? 0f, readFloat(args, "z") ?? 0f);
+		itShake.bLocalFlg = readBool(args, "islocal");
 		itShake.setTiming(args);
 	}
 
@@ -208,7 +209,10 @@ public class iTween : MonoBehaviour
 			finish();
 			return;
 		}
-		transform.localPosition = v3Origin + new Vector3(randomWithin(v3Amount.x), randomWithin(v3Amount.y), randomWithin(v3Amount.z));
+		Vector3 v3Shake = new Vector3(randomWithin(v3Amount.x), randomWithin(v3Amount.y), randomWithin(v3Amount.z));
+		transform.localPosition = v3Origin;
+		if (bLocalFlg) transform.localPosition += v3Shake;
+		else transform.position += v3Shake;
 	}
 
 	// The point at rate (0..1) of the way along the nodes, at an even speed.
