@@ -90,10 +90,14 @@ static class Program
 	static string Describe(GameObject go)
 	{
 		StringBuilder sb = new StringBuilder();
+		Vector3 v = go.transform.localPosition;
+		int x = (int)Math.Round(v.x), y = (int)Math.Round(v.y);
+		if (x != 0 || y != 0) sb.AppendFormat(CultureInfo.InvariantCulture, " pos={0},{1}", x, y);
 		UISprite s = go.GetComponent<UISprite>();
 		if (s != null && s.enabled) sb.Append(" sprite=" + s.spriteName + (s.fillAmount < 1f ? string.Format(CultureInfo.InvariantCulture, " fill={0:0.##}", s.fillAmount) : ""));
 		UIWidget w = go.GetComponent<UIWidget>();
 		if (w != null && w.alpha < 1f) sb.AppendFormat(CultureInfo.InvariantCulture, " alpha={0:0.##}", w.alpha);
+		if (w != null && (w.color.r < 1f || w.color.g < 1f || w.color.b < 1f)) sb.AppendFormat(CultureInfo.InvariantCulture, " color={0:0.00},{1:0.00},{2:0.00}", w.color.r, w.color.g, w.color.b);
 		UILabel l = go.GetComponent<UILabel>();
 		if (l != null) sb.Append(" text=\"" + l.text.Replace("\n", "\\n") + "\"");
 		AudioSource a = go.GetComponent<AudioSource>();
@@ -102,6 +106,13 @@ static class Program
 		if (an != null) foreach (string c in an.clips) if (an.IsPlaying(c)) sb.Append(" anim=" + c);
 		BoxCollider bc = go.GetComponent<BoxCollider>();
 		if (bc != null && !bc.enabled) sb.Append(" collider off");
+		Camera cam = go.GetComponent<Camera>();
+		string rect = cam == null ? "" : string.Format(CultureInfo.InvariantCulture, " rect={0:0.##},{1:0.##},{2:0.##},{3:0.##}", cam.rect.x, cam.rect.y, cam.rect.width, cam.rect.height);
+		// As it rounds: 640x1136's bars against 9:16 (under a pixel a side) are left out.
+		if (rect != " rect=0,0,1,1") sb.Append(rect);
+		// A material's queue is 2000 (Geometry) until set.
+		Renderer r = go.GetComponent<Renderer>();
+		if (r != null && r.material.renderQueue != 2000) sb.AppendFormat(CultureInfo.InvariantCulture, " queue={0}", r.material.renderQueue);
 		return sb.ToString();
 	}
 }
