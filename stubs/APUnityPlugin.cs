@@ -1,6 +1,6 @@
 // Stand-in for the reward video ad SDK (APUnityPlugin, APUnityPluginSetting). Only what
-// AdsManagerVideo calls. It answers as a working service: every call is logged, setup succeeds
-// when its mandatory params are filled, and a "played" video reports back after 3 s of game time.
+// AdsManagerVideo calls. Ads are not rebuilt: each call prints what was asked and answers success;
+// the trigger's video reports back after 3 s of game time.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,13 +32,6 @@ public class APUnityPluginSetting
 		dicParam[key] = value ? "true" : "false";
 	}
 
-	// The value set under key, or "" when none.
-	public string getParam(string key)
-	{
-		string sValue;
-		return dicParam.TryGetValue(key, out sValue) && sValue != null ? sValue : "";
-	}
-
 	public override string ToString()
 	{
 		List<string> lsPairs = new List<string>();
@@ -47,36 +40,17 @@ public class APUnityPluginSetting
 	}
 }
 
-/// <summary>
-/// The SDK's calls. Init needs an app key; prepare needs a finished init; a trigger click needs the
-/// trigger key and the secret key (an empty creative id lets the service pick the video).
-/// </summary>
 public static class APUnityPlugin
 {
-	// The app key of the last successful init ("" before any).
-	static string sAppKey = "";
-
 	public static void InitVideoAdd(APUnityPluginSetting setting, Action success, Action<string> failure)
 	{
 		Debug.Log("APUnityPlugin.InitVideoAdd " + setting);
-		string sKey = setting.getParam(APUnityPluginSetting.AndroidVideoAdAppKey);
-		if (sKey == "")
-		{
-			failure("InitVideoAdd: " + APUnityPluginSetting.AndroidVideoAdAppKey + " is empty");
-			return;
-		}
-		sAppKey = sKey;
 		success();
 	}
 
 	public static void PrepareAdDelegate(APUnityPluginSetting setting, Action success, Action<string> failure)
 	{
 		Debug.Log("APUnityPlugin.PrepareAdDelegate " + setting);
-		if (sAppKey == "")
-		{
-			failure("PrepareAdDelegate: the SDK is not initialised");
-			return;
-		}
 		success();
 	}
 
@@ -84,39 +58,21 @@ public static class APUnityPlugin
 	public static string CreateRegisteredUserId(int length)
 	{
 		const string sChars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
-		char[] cId = new char[Math.Max(length, 0)];
+		char[] cId = new char[length];
 		for (int i = 0; i < cId.Length; i++) cId[i] = sChars[UnityEngine.Random.Range(0, sChars.Length)];
-		string sId = new string(cId);
-		Debug.Log("APUnityPlugin.CreateRegisteredUserId " + sId);
-		return sId;
+		return new string(cId);
 	}
 
-	// Plays the video: 3 s later play success, then the end card closes (when asked to notify).
+	// Plays the video: 3 s later play success, then the end card closes.
 	public static void OnTriggerClick(APUnityPluginSetting setting, Action<string> playSuccess, Action<string> playFailure,
 		Action endcardClose, Action<string> endcardFailure)
 	{
 		Debug.Log("APUnityPlugin.OnTriggerClick " + setting);
-		string sTrigger = setting.getParam(APUnityPluginSetting.AndroidVideoAdTriggerKey);
-		string sSecret = setting.getParam(APUnityPluginSetting.AndroidVideoAdSecretKey);
-		if (sTrigger == "" || sSecret == "")
-		{
-			playFailure("OnTriggerClick: " + (sTrigger == "" ? APUnityPluginSetting.AndroidVideoAdTriggerKey : APUnityPluginSetting.AndroidVideoAdSecretKey) + " is empty");
-			return;
-		}
-
-		string sUser = setting.getParam(APUnityPluginSetting.AndroidVideoAdUserId);
-		bool bEndcardFlg = setting.getParam(APUnityPluginSetting.isReceiveEndcardEventNotification) == "true";
-		Debug.Log("APUnityPlugin: playing the video for trigger " + sTrigger);
-
 		Host.After(3f, () =>
 		{
 			Debug.Log("APUnityPlugin: the video has played");
-			playSuccess("played trigger=" + sTrigger + " user=" + sUser);
-			if (bEndcardFlg)
-			{
-				Debug.Log("APUnityPlugin: end card closed");
-				endcardClose();
-			}
+			playSuccess("played");
+			endcardClose();
 		});
 	}
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !Dead(o); }
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && bDestroyed; }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public override string ToString() { return name; }
 
 		/// <summary>Acts at the end of the frame, or after t seconds. Null does nothing.</summary>
 		public static void Destroy(Object obj, float t = 0f)
@@ -52,7 +51,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") {}
 		public GameObject(string name) : this(name, true)
 		{
 			Host.AddRoot(this);
@@ -83,14 +81,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.bDestroyed) return c;
-			return null;
-		}
-		public T[] GetComponents<T>() where T : class { return components.Where(c => c is T && !c.bDestroyed).Cast<T>().ToArray(); }
-		public T GetComponentInChildren<T>() where T : class
-		{
-			T t = GetComponent<T>();
-			if (t != null) return t;
-			foreach (Transform child in transform.children) { t = child.gameObject.GetComponentInChildren<T>(); if (t != null) return t; }
 			return null;
 		}
 
@@ -150,7 +140,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject.transform; } }
 		public override string name { get { return mGameObject.name; } set { mGameObject.name = value; } }
-		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public T GetComponent<T>() where T : class { return mGameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }

@@ -173,7 +173,6 @@ public abstract class UITweener : MonoBehaviour
 	public enum Style
 	{
 		Once,
-		Loop,
 		PingPong,
 	}
 
@@ -336,7 +335,6 @@ public class UIRoot : MonoBehaviour
 	{
 		PixelPerfect,
 		FixedSize,
-		FixedSizeOnMobiles,
 		Constrained,
 	}
 

@@ -14,7 +14,6 @@ public class iTween : MonoBehaviour
 	public enum LoopType
 	{
 		none,
-		loop,
 		pingPong,
 	}
 
