@@ -39,10 +39,7 @@ public class AudioManager : MonoBehaviour
 	/// </summary>
 	public void _BGM_SetData(string name, bool VoiceFlg, float volume = 1f, bool loop = true)
 	{
-		AudioSource asBGM = findSource(dicBGM, name);
-		if (asBGM) asBGM.clip = MyMethod._AudioClipLoadRetrun(name, VoiceFlg);
-		else asBGM = getSource(dicBGM, goBGM, name, VoiceFlg);
-
+		AudioSource asBGM = getSource(dicBGM, goBGM, name, VoiceFlg);
 		asBGM.volume = volume;
 		asBGM.loop = loop;
 	}
@@ -157,12 +154,9 @@ public class AudioManager : MonoBehaviour
 
 	#endregion
 
-	// The group's child object, made if the layout has none.
+	// The group's child object.
 	GameObject getGroup(string groupName)
 	{
-		Transform trGroup = transform.FindChild(groupName);
-		if (trGroup) return trGroup.gameObject;
-
 		GameObject goGroup = new GameObject(groupName);
 		goGroup.transform.parent = transform;
 		return goGroup;
