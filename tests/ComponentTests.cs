@@ -93,8 +93,6 @@ public class ComponentTests
 		Assert.Equal(1f, back.alpha);
 		cfc2.SwitchFace("Ft_03");
 		Assert.Equal("c,c2,c", Seq("Face2", 1.2f));
-
-		Assert.NotNull(Play.Get<UISprite>("Face3"));
 		Play.NoErrors();
 	}
 

@@ -40,10 +40,9 @@ public class EndingTests
 	public void LastBreakPlaysEndingThenClearResetBackToPlay()
 	{
 		LastItemLeft();
-		int iInters = AdsManager.instance.iIntersShownNum;
 		BreakAndTapThrough();
 		Assert.True(Play.Shown("ClearMsg(Clone)"));
-		Assert.Equal(iInters + 1, AdsManager.instance.iIntersShownNum);
+		Assert.Contains("AdsManager: interstitial shown", Host.Log);
 		Assert.Equal(1, PlayerPrefs.GetInt("ED5"));
 		Assert.Equal(1, PlayerPrefs.GetInt("resetFlg"));
 

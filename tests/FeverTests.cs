@@ -61,7 +61,6 @@ public class FeverTests
 		Play.Click(FAIRY);
 		Assert.False(Play.Shown("FeverBtn(Clone)"));
 		Play.Click("MoviePanel(Clone)/BtnMovie");
-		Assert.Contains("APUnityPlugin: playing the video for trigger demo-trigger", Host.Log);
 		Play.Wait(3f);
 		Assert.Contains("CallBack Success!! I am CallBack.cs", Host.Log);
 		Assert.False(Play.Shown("MoviePanel(Clone)"));

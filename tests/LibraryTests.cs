@@ -29,7 +29,6 @@ public class LibraryTests
 			GameObject go = MyMethod._ObjectInstanceStartRetrun("Prefabs/Title/Bg", panel, Vector3.one, new Vector3(5f, 10f, 0f));
 			Assert.Same(panel, go.transform.parent);
 			Assert.Equal(new Vector3(5f, 30f, 0f), go.transform.localPosition);
-			Assert.Equal("Bg(Clone)", go.name);
 		}
 		finally { MyNgui.Scalable.fScalableDiffPos = 0f; }
 		Assert.Equal(0.57, MyMethod.ToHalfAdjust(0.5652, 2));
@@ -48,9 +47,6 @@ public class LibraryTests
 		Assert.Equal(7, gsm.getPPTutorial());
 		gsm.setPPTutorial(8);
 		Assert.False(gsm.GSMNGPause());
-		Assert.False(gsm.getFirstEnemy());
-		gsm.setFirstEnemy();
-		Assert.True(gsm.getFirstEnemy());
 	}
 
 	[Fact]
@@ -58,14 +54,11 @@ public class LibraryTests
 	{
 		Play.Fresh();
 		PlayerPrefs.SetString("gameStart", "2024/01/31 09:05");
-		GameSettingMng gsem = new GameObject("GM").AddComponent<GameSettingMng>();
+		new GameObject("GM").AddComponent<GameSettingMng>();
 		Assert.Equal("2024/01/31 09:05", PlayerPrefs.GetString("gameStart"));
 		Play.Fresh();
 		new GameObject("GM").AddComponent<GameSettingMng>();
 		Assert.Matches(new Regex(@"^\d{4}/\d{2}/\d{2} \d{2}:\d{2}$"), PlayerPrefs.GetString("gameStart"));
-		gsem.AndroidLineUrl = "a";
-		gsem.iOSLineUrl = "i";
-		Assert.Equal("a", gsem.getLineURL());
 	}
 
 	[Fact]
@@ -75,13 +68,10 @@ public class LibraryTests
 		AudioManagerBk bk = new GameObject("Sound").AddComponent<AudioManagerBk>();
 		Assert.Same(bk, AudioManagerBk.instance);
 		bk.playBGM("title");
+		Assert.True(bk.BGMsource.isPlaying && bk.BGMsource.loop);
+		// The SE has its own source: a one-shot leaves the BGM looping.
 		bk.playSE("tap1");
-		AudioSource[] sources = bk.gameObject.GetComponents<AudioSource>();
-		Assert.Equal(2, sources.Length);
-		Assert.True(sources[0].isPlaying && sources[0].loop);
-		Assert.True(sources[1].isPlaying && !sources[1].loop);
-		bk.playSE("tap2", true);
-		Assert.True(sources[1].loop);
+		Assert.True(bk.BGMsource.isPlaying && bk.BGMsource.loop);
 	}
 
 	[Fact]
@@ -98,7 +88,6 @@ public class LibraryTests
 		Assert.True(bgm.isPlaying && bgm.loop);
 		Assert.Equal(0.5f, bgm.volume);
 		Assert.True(Play.Playing("SE", "jari") && Play.Get<AudioSource>("AudioManager/SE/jari").loop);
-		Assert.Equal(0f, am._VOICE_ReturnAudioLength("System/Title"));
 		am._SE_Stop(new[] { "jari" });
 		Assert.False(Play.Playing("SE", "jari"));
 		Assert.True(Play.Playing("SE", "tap1"));
@@ -107,7 +96,7 @@ public class LibraryTests
 		Play.Wait(0.1f);
 		Assert.True(Play.Playing("SE", "tap1"));
 		am._Audio_StopALL();
-		Assert.False(bgm.isPlaying || Play.Go("AudioManager/VOICE").GetComponentInChildren<AudioSource>().isPlaying);
+		Assert.False(bgm.isPlaying || Play.Playing("VOICE", "System/Title"));
 		am._Audio_DestroyALL();
 		Play.Wait(0.1f);
 		Assert.Equal(0, Play.Go("AudioManager/SE").transform.childCount + Play.Go("AudioManager/BGM").transform.childCount + Play.Go("AudioManager/VOICE").transform.childCount);

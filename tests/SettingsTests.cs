@@ -1,5 +1,6 @@
 // Settings (job 12), sound (13), rewards (14) and the debug reset (19), played as the player does.
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +17,8 @@ public class SettingsTests
 		Play.Wait(6f);
 	}
 
+	static int Inters() { return Host.Log.Count(l => l == "AdsManager: interstitial shown"); }
+
 	static void Open() { Play.Click("BtnSettingWigdet(Clone)"); }
 	static void Close() { Play.Click("SettingPanel(Clone)/Btn/Close"); }
 
@@ -29,7 +32,6 @@ public class SettingsTests
 	public void SettingsOpenAndCloseWithAdsButNotInFever()
 	{
 		Start();
-		int iInters = AdsManager.instance.iIntersShownNum;
 		Gm.FTM.bFeverTimeFlg = true;
 		Open();
 		Assert.Null(Play.Go("SettingPanel(Clone)"));
@@ -40,17 +42,17 @@ public class SettingsTests
 		Assert.False(Play.Shown("CharaStand(Clone)"));
 		Assert.False(Play.Shown("Item1(Clone)"));
 		Assert.False(Play.Shown("BtnSettingWigdet(Clone)"));
-		Assert.Contains(1, AdsManager.instance.lsShownIcons);
+		Assert.Equal("AdsManager: icon 1 shown", Host.Log.Last(l => l.StartsWith("AdsManager: icon")));
 		Close();
 		Assert.Null(Play.Go("SettingPanel(Clone)"));
 		Assert.True(Play.Shown("CharaStand(Clone)"));
 		Assert.True(Play.Shown("Item1(Clone)"));
-		Assert.DoesNotContain(1, AdsManager.instance.lsShownIcons);
+		Assert.Equal("AdsManager: icon 1 hidden", Host.Log.Last(l => l.StartsWith("AdsManager: icon")));
 
 		Open(); Close();
-		Assert.Equal(iInters, AdsManager.instance.iIntersShownNum);
+		Assert.Equal(0, Inters());
 		Open(); Close();
-		Assert.Equal(iInters + 1, AdsManager.instance.iIntersShownNum);	// every third opening
+		Assert.Equal(1, Inters());	// every third opening
 		Play.NoErrors();
 	}
 
@@ -105,7 +107,7 @@ public class SettingsTests
 	[Fact]
 	public void ClaimFromAnEarlierDayDoesNotBlock()
 	{
-		// A claim saved yesterday (Jan 31 against Feb 5 for the unpadded join) is no claim today.
+		// LINE's date saved yesterday does not block today's claim; Twitter's saved today does.
 		Start(() => {
 			PlayerPrefs.SetString("sLineTime", DateTime.Now.AddDays(-1).ToString("yyyyMMdd"));
 			PlayerPrefs.SetString("sTweetTime", DateTime.Now.ToString("yyyyMMdd"));

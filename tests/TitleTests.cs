@@ -34,11 +34,8 @@ public class TitleTests
 		Assert.Equal("MainScene", Host.SceneName);
 		Assert.False(sound.isPlaying);
 		Play.NoErrors();
-	}
 
-	[Fact]
-	public void GalleryButtonOnlyWithGalleryOkFlg()
-	{
+		// With GalleryOkFlg the third strike brings the Gallery button too.
 		Play.Fresh();
 		PlayerPrefs.SetInt("GalleryOkFlg", 1);
 		Play.Load("Title");
