@@ -10,6 +10,12 @@ public class MainSceneTests
 	{
 		Play.PastTutorial(prefsFile);
 		foreach (int i in broken) PlayerPrefs.SetInt("iItem" + i + "Break", 1);
+		return Run();
+	}
+
+	// Loads MainScene with the prefs set so far and runs it through the title.
+	static GameManager Run()
+	{
 		Play.Load("MainScene");
 		Play.Wait(6f);
 		return Play.Get<GameManager>("GameManager");
@@ -151,9 +157,7 @@ public class MainSceneTests
 		Play.PastTutorial();
 		for (int i = 1; i < 5; i++) PlayerPrefs.SetInt("iItem" + i + "Break", 1);
 		PlayerPrefs.SetInt("iItem 5TapValue", 11);
-		Play.Load("MainScene");
-		Play.Wait(6f);
-		GameManager gm = Play.Get<GameManager>("GameManager");
+		GameManager gm = Run();
 		// The idle timer runs from about 5.3 s, so the move comes at about fAutoMoveTime + 5.4 s.
 		Play.Wait(gm.gSEM.fAutoMoveTime - 1.2f);
 		Assert.False(Play.Playing("SE", "jari"));
@@ -214,8 +218,7 @@ public class MainSceneTests
 			Host.Quit();
 
 			Play.Fresh(file);
-			Play.Load("MainScene");
-			Play.Wait(6f);
+			Run();
 			Assert.False(Play.Shown("TutorialPanel(Clone)"));
 			Assert.True(Play.Shown("BtnSettingWigdet(Clone)"));
 			Assert.True(Play.Shown("LegLeftWidget/Item2_Break(Clone)"));
