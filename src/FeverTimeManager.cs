@@ -453,6 +453,10 @@ public class FeverTimeManager : MonoBehaviour
 
 		if(goFairy)
 		{
+			// Its sounds stop as in delFairy, and the intro message that would pause it is dropped.
+			AudioManager.instance._SE_Stop( new string[]{ "Fairy", "fly1" } );
+			AudioManager.instance._SE_Destroy( new string[]{ "Fairy", "fly1" } );
+			CancelInvoke("showFirstMsg");
 			Destroy(goFairy);
 			goFairy = null;
             iTweenPath.paths.Clear();

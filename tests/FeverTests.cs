@@ -54,6 +54,22 @@ public class FeverTests
 	}
 
 	[Fact]
+	public void FeverOverTheFairyStopsItsSoundAndIntro()
+	{
+		FeverTimeManager ftm = Begin(0, 0, 1);
+		Play.Wait(Settings().fFairyTime + 6f);
+		Assert.True(Play.Playing("SE", "fly1"));
+		// Before the intro message (1.5 s after the fairy comes).
+		Play.Click("FeverBtn(Clone)");
+		Assert.Null(ftm.goFairy);
+		Assert.False(Play.Playing("SE", "fly1"));
+		Play.Wait(2f);
+		Assert.False(Play.Shown("FairyMsg(Clone)"));
+		Assert.Equal(0, PlayerPrefs.GetInt("iFirstMovieFlg"));
+		Play.NoErrors();
+	}
+
+	[Fact]
 	public void VideoAddsSuperFeverAndClosingResumes()
 	{
 		FeverTimeManager ftm = Begin(1, 0, 1);
