@@ -24,28 +24,28 @@ namespace MyLibrary
 		private static string[,] SplitCsvGrid(string csvText)
 		{
 			//改行を区切り文字として行を要素とした配列を生成
-			string[] lines = csvText.Split("\n"[0]);
+			// CR and the final newline are dropped, so CRLF and LF files, with or without the final
+			// newline, give the same lines.
+			string[] lines = csvText.Replace("\r", "").TrimEnd('\n').Split("\n"[0]);
 			
-			//2行目の要素数から列数を求める
+			//全行の最大要素数から列数を求める
 			int widthBuf = 0;
-			// Only the second line sets the column count, because the loop breaks after one pass.
-			for(int iCounter = 1; iCounter < lines.Length; iCounter++)
+			for(int iCounter = 0; iCounter < lines.Length; iCounter++)
 			{
 				string[] row = SplitCsvLine( lines[iCounter] );
 				widthBuf = Mathf.Max(widthBuf, row.Length);
-				break;
 			}
 			
 			//二次元配列宣言
-			string[,] outputGrid = new string[ lines.Length - 1, widthBuf - 1];
+			string[,] outputGrid = new string[ lines.Length, widthBuf - 1];
 			
 			//行ごとに読み込み
-			for(int y = 0; y < lines.Length - 1; y++)
+			for(int y = 0; y < lines.Length; y++)
 			{
 				//行をカンマで区切り配列にする
 				string[] row = SplitCsvLine(lines[y]);
 				
-				//各列を二次元配列の"y"にセット
+				//各列を二次元配列の"y"にセット (最後の要素は行末の空要素)
 				for (int x = 0; x < row.Length - 1; x++)
 				{
 					// Rows start at line 0, so the header row is included in the result.
@@ -64,8 +64,8 @@ namespace MyLibrary
 		///</summary>
 		private static string[] SplitCsvLine(string line)
 		{
-			//C#の正規表現で一行ごとに[], "", ""を区切る
-			return(from System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(line, @"(((?<x>(?=[,\r\n]+))|""(?<x>([^""]|"""")+)""|(?<x>[^,\r\n]+)),?)", System.Text.RegularExpressions.RegexOptions.ExplicitCapture) select m.Groups[1].Value).ToArray();
+			//C#の正規表現で一行ごとに[], "", ""を区切る (行末も空要素1つ)
+			return(from System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(line, @"(((?<x>(?=[,\r\n]|$))|""(?<x>([^""]|"""")+)""|(?<x>[^,\r\n]+)),?)", System.Text.RegularExpressions.RegexOptions.ExplicitCapture) select m.Groups[1].Value).ToArray();
 		}
 	}
 }
