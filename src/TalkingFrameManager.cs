@@ -183,7 +183,8 @@ public class TalkingFrameManager : MonoBehaviour {
 
 	public void voiceFlgOn() {
 		// Reopening the gate also destroys every voice source, so calling this early cuts off the
-		// current line.
+		// current line. A reopen still pending from that line is dropped, so it cannot cut off the next.
+		CancelInvoke("voiceFlgOn");
 		AudioManager.instance._VOICE_DestroyALL();
 		Resources.UnloadUnusedAssets();
 		bVoiceOKFlg = true;
@@ -294,7 +295,7 @@ public class TalkingFrameManager : MonoBehaviour {
 
 		// The Serif prefab is created once and then reused by reactivating it. The Text label is
 		// looked up again on every call.
-		if (!goTextField && !goSerif) {
+		if (!goSerif) {
 			goSerif = MyMethod._ObjectInstanceStartRetrun ("Prefabs/GameSecne/Serif", gameManagerObj.goUIPanel.transform);
 		} 
 		else {
@@ -307,7 +308,8 @@ public class TalkingFrameManager : MonoBehaviour {
 		ViewText(LoadText);
 
 		// The subtitle hides after the clip plus 0.5s, or plus 1s for tap lines. The voice gate
-		// stays closed longer, because it uses the clip plus 3s.
+		// stays closed longer, because it uses the clip plus 3s. An earlier line's hide is dropped.
+		CancelInvoke("hideSerif");
 		Invoke("hideSerif", fAudioTime + fHideDelayTime);
 	}
 
@@ -536,26 +538,23 @@ public class TalkingFrameManager : MonoBehaviour {
 
 	private string[,] SplitCsvGrid(string csvText)
 	{
-		// Rows are split on '\n' only. A '\r' left over from CRLF files is removed by the cell
-		// regex.
-		string[] lines = csvText.Split("\n"[0]);
+		// Rows are split on '\n'; CR and the final newline are dropped, so CRLF and LF files, with
+		// or without the final newline, give the same rows.
+		string[] lines = csvText.Replace("\r", "").TrimEnd('\n').Split("\n"[0]);
 
 		int width = 0;
 		for(var i = 0; i < lines.Length; i++)
 		{
 			string[] cells = SplitCsvLine(lines[i]);
-			// The width comes from the first line only, because the loop breaks after one pass.
-			// Later rows must not have more cells than the first line.
+			// The width comes from the widest line.
 			width =  Mathf.Max(width, cells.Length);
-			break;
 		}
 
 
-		// The last line and the last column are dropped. For example, 11 lines with 8 cells in the
-		// first line give 10 rows by 7 columns. So the file needs a trailing newline and a
-		// trailing comma column, and column 6 needs at least 8 cells in the first line.
-		string[,] grid = new string[lines.Length - 1, width -1];
-		for ( uint y = 0; y < lines.Length - 1; y ++ ) {
+		// Each line gives one empty cell past its end, which is dropped: 10 lines of at most 7
+		// cells give 10 rows by 7 columns, and a shorter row leaves null cells.
+		string[,] grid = new string[lines.Length, width -1];
+		for ( uint y = 0; y < lines.Length; y ++ ) {
 			string[] row_stand = SplitCsvLine( lines[ y ] );
 			
 			for(uint x = 0; x < row_stand.Length - 1; x ++ ) {
@@ -571,10 +570,10 @@ public class TalkingFrameManager : MonoBehaviour {
 
 	private string[] SplitCsvLine( string line )
 	{
-		// An empty cell is matched by a zero-width lookahead and yields "". A quoted cell may
-		// contain commas. Group 1 is the first explicit capture, x.
+		// An empty cell is matched by a zero-width lookahead and yields "", and so is the line's
+		// end. A quoted cell may contain commas. Group 1 is the first explicit capture, x.
 		return (from System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches( line,
-			"(((?<x>(?=[,\\r\\n]+))|\"(?<x>([^\"]|\"\")+)\"|(?<x>[^,\\r\\n]+)),?)",
+			"(((?<x>(?=[,\\r\\n]|$))|\"(?<x>([^\"]|\"\")+)\"|(?<x>[^,\\r\\n]+)),?)",
 			System.Text.RegularExpressions.RegexOptions.ExplicitCapture )
 		        select m.Groups[ 1 ].Value).ToArray();
 	}

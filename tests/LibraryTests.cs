@@ -6,16 +6,34 @@ using Xunit;
 public class LibraryTests
 {
 	[Fact]
-	public void CsvLoadDropsLastLineAndColumn()
+	public void CsvLoadReadsEveryLineAndColumn()
 	{
 		Play.Fresh();
 		TextAsset csv = (TextAsset)Resources.Load("csv/edvoice");
 		string[,] grid = MyCSVLoad.CSVLoad(csv);
 		Assert.Equal(csv.text.Split('\n').Length - 1, grid.GetLength(0));
-		Assert.Equal(6, grid.GetLength(1));
 		Assert.Equal("1", grid[0, 0]);
 		Assert.Equal("", grid[0, 3]);
 		Assert.Equal("END", grid[1, 3]);
+		// LF or CRLF, with or without the final newline, a later line wider than the second.
+		foreach (string text in new[] { "a,b,\nc,d,\nf,g,h,", "a,b,\r\nc,d,\r\nf,g,h,\r\n" })
+		{
+			grid = MyCSVLoad.CSVLoad(new TextAsset { text = text });
+			Assert.Equal(new[] { 3, 3 }, new[] { grid.GetLength(0), grid.GetLength(1) });
+			Assert.Equal(new[] { "b", "d", "h" }, new[] { grid[0, 1], grid[1, 1], grid[2, 2] });
+		}
+	}
+
+	[Fact]
+	public void ResetHelperClearsTheComponentsOwnProperties()
+	{
+		Play.Fresh();
+		TalkingFrameManager tfm = new GameObject("GM").AddComponent<TalkingFrameManager>();
+		tfm.SetGetTalkFlg = true;
+		MyMethod._InstantiateObjectSDestroy(ref tfm);
+		Assert.False(tfm.SetGetTalkFlg);
+		Play.Wait(0.1f);
+		Assert.NotNull(Play.Go("GM"));
 	}
 
 	[Fact]
