@@ -85,6 +85,7 @@ public class NGUISpriteAnimation : UISpriteAnimation {
 		//プレフィックスを変更した時に、関連で再実行させる為の処理
 		if(NamePrefix.Length != 0){
 			
+			mPrefix = NamePrefix;
 			RebuildSpriteList();
 		}
 		
@@ -112,6 +113,7 @@ public class NGUISpriteAnimation : UISpriteAnimation {
 		if(StopType)
 		{
 			mAnimationPlay = false;
+			mAnimationEndFlg = false;
 			
 			//ポジションなど旧態復帰はそれぞれで行う
 			ResetToBeginning();

@@ -81,13 +81,13 @@ public class UILabel : UIWidget
 
 /// <summary>
 /// Flips the UISprite on its object through its frames at mFPS frames a second, then loops or
-/// stops. The frames are the layout's mFrames that start with mNamePrefix, in the layout's order
+/// stops. The frames are the layout's mFrames that start with mPrefix, in the layout's order
 /// (the layout stands in for the atlas).
 /// </summary>
 public class UISpriteAnimation : MonoBehaviour
 {
 	[SerializeField] protected int mFPS = 30;
-	[SerializeField] protected string mNamePrefix = "";
+	[SerializeField] protected string mPrefix = "";
 	[SerializeField] protected bool mLoop = true;
 	[SerializeField] protected bool mSnap = true;
 	[SerializeField] protected string[] mFrames = new string[0];
@@ -139,7 +139,7 @@ public class UISpriteAnimation : MonoBehaviour
 		mSpriteNames.Clear();
 		if (mFrames == null) return;
 
-		string sPrefix = mNamePrefix ?? "";
+		string sPrefix = mPrefix ?? "";
 		foreach (string sFrame in mFrames)
 		{
 			if (!string.IsNullOrEmpty(sFrame) && sFrame.StartsWith(sPrefix, StringComparison.Ordinal))

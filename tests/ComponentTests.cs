@@ -111,6 +111,9 @@ public class ComponentTests
 		anim._AnimationStart();
 		anim._AnimationEnd();
 		Assert.Equal("s0,s1,s2,s0", Seq("Anim", 1.5f));
+		// A prefix switches to its frames.
+		anim._AnimationStart("t");
+		Assert.Equal("t0,t1,t0", Seq("Anim", 0.3f));
 		Play.NoErrors();
 	}
 
