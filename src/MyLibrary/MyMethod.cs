@@ -185,14 +185,14 @@ namespace MyLibrary
 			gbm = null;
 		}
 		
-		//MonoBehaviourで定義された値の初期化
+		//MonoBehaviourで定義された値の初期化 (その型で宣言された、書き込めるプロパティのみ)
 		public static void _InstantiateObjectSDestroy<T>(ref T TargetClass)
 		{
-			PropertyInfo[] Info = TargetClass.GetType().GetProperties();
+			PropertyInfo[] Info = TargetClass.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
 			
 			foreach(PropertyInfo _GetInfo in Info)
 			{
-				if(_GetInfo.GetValue(TargetClass, null) != null) 
+				if(_GetInfo.CanWrite && _GetInfo.GetValue(TargetClass, null) != null) 
 				{
 					if(typeof(GameObject) == _GetInfo.PropertyType)
 					{
