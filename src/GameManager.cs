@@ -429,6 +429,7 @@ public class GameManager : MonoBehaviour {
 		// StartCoroutine calls exactly.
 		StopCoroutine("WaitForIt");
 		StopCoroutine("moveEyes");
+		bEyesMoveFlg = false;
 		
 		iTween.MoveTo(goEyeLeftWidget,iTween.Hash("x",goEyeLeftPos.x,"y",goEyeLeftPos.y,
                             "time", 0.5f,
@@ -894,10 +895,13 @@ public class GameManager : MonoBehaviour {
 			}
 		}
 		
-		// A new shoulder item is created on every call; callItems runs at start, after the
+		// The shoulder item is created once per character; callItems runs at start, after the
 		// tutorial and after a reset.
-		goItemSholder = (GameObject) Instantiate(Resources.Load("Prefabs/GameSecne/Item/Item6"));
-		MyMethod.setParrent(ref goItemSholder,ref goShoulerLeftWidget,Vector3.one,goItemSholder.transform.localPosition);
+		if(!goItemSholder)
+		{
+			goItemSholder = (GameObject) Instantiate(Resources.Load("Prefabs/GameSecne/Item/Item6"));
+			MyMethod.setParrent(ref goItemSholder,ref goShoulerLeftWidget,Vector3.one,goItemSholder.transform.localPosition);
+		}
 		
 	}
 	
@@ -1351,7 +1355,6 @@ public class GameManager : MonoBehaviour {
 		GameObject particles;
 		particles = (GameObject)Instantiate(goTapEffect);
 		MyMethod.setParrent(ref particles,ref goUIPanel,Vector3.one,Vector3.zero,"Under");
-		particles.transform.localPosition = effectPos;
 		
 		// The gauge is updated before the break check, so a breaking tap shows the gauge at 0 or
 		// below just before the item is removed.
@@ -1384,6 +1387,7 @@ public class GameManager : MonoBehaviour {
 			effectPos = Item5Pos;
 			break;
 		}
+		particles.transform.localPosition = effectPos;
 		
 		StartCoroutine("shakeItem",iTargetNo);
 	

@@ -125,6 +125,9 @@ public class MainSceneTests
 		Assert.True(Play.Shown("ArmLeftWidget/Item1_Break(Clone)"));
 		Assert.Equal(gm.GCtalkingframemanager.stLoadTextItemImgChangeVoice[0, 1], Said());
 		Assert.Equal(9, PlayerPrefs.GetInt("iItem1Break"));
+		// The first tap's voice gate, due 3 s after it, does not cut this line off.
+		Play.Wait(2.5f);
+		Assert.True(Play.Playing("VOICE", "ItemTap/ItemChangeImg"));
 		Tap(1, 6);
 		Assert.Equal("0", Counter(1));
 		Play.Wait(3.7f);
@@ -178,6 +181,24 @@ public class MainSceneTests
 		Tap(5, 2);
 		for (int f = 0; f < 30 * 30 && Counter(5) != "15"; f++) Play.Wait(1f / 30f);
 		Row(gm.GCtalkingframemanager.stLoadTextHourVoice, "System/Hour");
+		Play.NoErrors();
+	}
+
+	[Fact]
+	public void AutoMoveOnTheLegItemEndsOnTheLegAnimation()
+	{
+		// Items 1, 3, 4 and 5 broken: the auto tap takes item 2, the one on the legs.
+		Begin(null, 1, 3, 4, 5);
+		for (int f = 0; f < 30 * 30 && !Anim().IsPlaying("CharaStand@BodySlide"); f++) Play.Wait(1f / 30f);
+		Play.Wait(2.1f);
+		Assert.True(Anim().IsPlaying("CharaStand@LegWide"));
+		bool bLeg = false;
+		for (int f = 0; f < 4 * 30 && !bLeg; f++)
+		{
+			Play.Wait(1f / 30f);
+			bLeg = Anim().IsPlaying("CharaStand@Leg");
+		}
+		Assert.True(bLeg);
 		Play.NoErrors();
 	}
 
