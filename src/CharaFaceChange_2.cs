@@ -52,7 +52,7 @@ public class CharaFaceChange_2 : MonoBehaviour {
 	}
 	
 	//背面スプライト切り替え
-	private void SwitchSprite(int NawNo, int NextNo){
+	private void SwitchSprite(int NowNo, int NextNo){
 		
 		// All three serialized references are needed; TwACharaBackFace is not null-checked, so
 		// leaving it unset throws here.
@@ -68,7 +68,7 @@ public class CharaFaceChange_2 : MonoBehaviour {
 			uisCharaBackFace.spriteName = C_Face[NextNo].stSpriteName[0];
 			
 			//スプライト切り替え
-			uisCharaFace.spriteName = C_Face[NawNo].stSpriteName[0];
+			uisCharaFace.spriteName = C_Face[NowNo].stSpriteName[0];
 			
 			//タイムアルファ始動
 			TwACharaBackFace.PlayForward();
@@ -169,14 +169,14 @@ public class CharaFaceChange_2 : MonoBehaviour {
 	public void SwitchFace(string F_Type){
 
 		//切り替え先の表情番号取得
-		int PreFaceNo = ReturnFaceNo(F_Type);
+		int NextFaceNo = ReturnFaceNo(F_Type);
 		
 		//切り替え前の表情番号取得
-		int AfterFaceNo = ReturnFaceNo(FaceType);
+		int NowFaceNo = ReturnFaceNo(FaceType);
 		
 		FaceType = F_Type;
 		
-		FaceIndex = PreFaceNo;
+		FaceIndex = NextFaceNo;
 		
 		if(1 < C_Face[FaceIndex].stSpriteName.Length)
 		{
@@ -190,7 +190,7 @@ public class CharaFaceChange_2 : MonoBehaviour {
 			
 			// Single-sprite faces crossfade: the old face stays on the front sprite while the new
 			// one fades in behind.
-			SwitchSprite(AfterFaceNo, PreFaceNo);
+			SwitchSprite(NowFaceNo, NextFaceNo);
 		}
 	}
 	

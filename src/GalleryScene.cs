@@ -64,9 +64,9 @@ public class GalleryScene : MonoBehaviour
 		
 		// Uses a different key ("iGalleryNo0" plus the number) from the "ED" keys used for the
 		// lock check.
-		int iGalleyChk = PlayerPrefs.GetInt("iGalleryNo0" + sTmpGalleryNo);
+		int iGalleryChk = PlayerPrefs.GetInt("iGalleryNo0" + sTmpGalleryNo);
 		
-		if(0 == iGalleyChk)
+		if(0 == iGalleryChk)
 		{
 			yield break;
 		}

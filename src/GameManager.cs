@@ -750,36 +750,36 @@ public class GameManager : MonoBehaviour {
 	
 	GameObject setItemParent(int iTargetNo)
 	{
-		GameObject goHogeParent;
+		GameObject goItemParent;
 		
 		switch(iTargetNo)
 		{
 		case 1:
-			goHogeParent = goArmLeftWidget;
+			goItemParent = goArmLeftWidget;
 			break;
 		
 		case 2:
-			goHogeParent = goLegLeftWidget;
+			goItemParent = goLegLeftWidget;
 			break;
 		
 		case 3:
-			goHogeParent = goHeadGroup;
+			goItemParent = goHeadGroup;
 			break;
 		
 		case 4:
-			goHogeParent = goNeck;
+			goItemParent = goNeck;
 			break;
 		
 		case 5:
-			goHogeParent = goBody;
+			goItemParent = goBody;
 			break;
 		
 		default:
-			goHogeParent = goUIPanel;
+			goItemParent = goUIPanel;
 			break;
 		}
 		
-		return goHogeParent;
+		return goItemParent;
 	}
 	
 	public void callItems()
@@ -2073,8 +2073,8 @@ public class GameManager : MonoBehaviour {
 	{
 		if(ichangeMsgStep == 0)
 		{
-			UISprite uisHoge = goTutorialPanel.GetComponent<UISprite>();
-			uisHoge.spriteName = "Tutorial3";
+			UISprite uisTutorialPanel = goTutorialPanel.GetComponent<UISprite>();
+			uisTutorialPanel.spriteName = "Tutorial3";
 			goSettingBtn = MyMethod._ObjectInstanceStartRetrun("Prefabs/Common/BtnSettingWigdet",goUIPanel.transform);
 			goSettingBtn.GetComponent<BoxCollider>().enabled = false;
 
