@@ -47,7 +47,7 @@ public class GalleryScene : MonoBehaviour
 				goLock[cont] = Instantiate(Resources.Load("Prefabs/GalleryScene/Lock")) as GameObject;
 				// Locks are stacked down in rows 110 apart. Example: ending 1 is at y 260 and
 				// ending 3 is at y 40.
-				MyMethod.setParrent(ref goLock[cont], ref gameManagerObj.goGallery, Vector3.one, new Vector3((0), (260 - 110 * (cont - 1)), 0), "");
+				MyMethod.setParrent(ref goLock[cont], ref gameManagerObj.goGallery, Vector3.one, new Vector3(0, 260 - 110 * (cont - 1), 0), "");
 			}
 		}
 		

@@ -386,10 +386,9 @@ public class GameManager : MonoBehaviour {
 	{
 		if(bEyesMoveFlg) yield break;
 		bEyesMoveFlg = true;
-		float moveValue;
 		// The int overload gives -3 to 2. Both eyes move the same amount on x and y, and return to
 		// the positions stored in callMainChara.
-		moveValue = Random.Range(-3,3);
+		float moveValue = Random.Range(-3,3);
 		
 		iTween.MoveTo(goEyeLeftWidget,iTween.Hash("x",goEyeLeftWidget.transform.localPosition.x + moveValue,
 							"y",goEyeLeftWidget.transform.localPosition.y + moveValue,
@@ -716,10 +715,9 @@ public class GameManager : MonoBehaviour {
 			
 			iItemChildNum[0] = goItem[0].transform.childCount;
 
-			int j = 0;
 			int iPartsNo = 1;
 			
-			for(j = 0; j < iItemChildNum[0]; j++)
+			for(int j = 0; j < iItemChildNum[0]; j++)
 			{
 				iPartsNo = j+1;
 				goItemChild[0,j] = goItem[0].transform.FindChild("Parts"+iPartsNo).gameObject;
@@ -912,7 +910,6 @@ public class GameManager : MonoBehaviour {
 	
 	void changeSprite(UILabel uilCounter,int iEnduranceValue,int iTapValue)
 	{
-		iRemainingNo = 0;
 		// The counter shows remaining taps. For example, an endurance of 60 with 45 taps shows 15.
 		iRemainingNo = iEnduranceValue - iTapValue;
 		sRemainingNo = iRemainingNo.ToString();
@@ -1352,8 +1349,7 @@ public class GameManager : MonoBehaviour {
 			}
 		}
 		
-		GameObject particles;
-		particles = (GameObject)Instantiate(goTapEffect);
+		GameObject particles = (GameObject)Instantiate(goTapEffect);
 		MyMethod.setParrent(ref particles,ref goUIPanel,Vector3.one,Vector3.zero,"Under");
 		
 		// The gauge is updated before the break check, so a breaking tap shows the gauge at 0 or
@@ -1364,7 +1360,7 @@ public class GameManager : MonoBehaviour {
 		{
 		case 0:
 			changeSpriteForTap (uilCounter0,gSEM.iItemEnduranceValue[iTargetNo],gDM.iItemTapValue[iTargetNo]);
-			effectPos = new Vector3(0,0,0);
+			effectPos = Vector3.zero;
 			break;
 		case 1:
 			changeSpriteForTap (uilCounter1,gSEM.iItemEnduranceValue[iTargetNo],gDM.iItemTapValue[iTargetNo]);
@@ -1700,8 +1696,7 @@ public class GameManager : MonoBehaviour {
 		yield return new WaitForSeconds(3.5f);
 		
 		TweenAlpha.Begin(goMabuta, 1f, 0);
-		string sPathName = "NikoPath";
-		iTween.MoveTo(goEDChara, iTween.Hash("path",iTweenPath.GetPath(sPathName), "time",1,
+		iTween.MoveTo(goEDChara, iTween.Hash("path",iTweenPath.GetPath("NikoPath"), "time",1,
 								"easetype","linear"));
 		
 		BtnActController.MsButtonFlg = true;
@@ -1856,7 +1851,6 @@ public class GameManager : MonoBehaviour {
 	
 	void changeSpriteForTap(UILabel uilCounter,int iEnduranceValue,int iTapValue)
 	{
-		iRemainingNo = 0;
 		iRemainingNo = iEnduranceValue - iTapValue;
 
 		if(iRemainingNo < 0)
@@ -1927,7 +1921,7 @@ public class GameManager : MonoBehaviour {
 		switch(iTargetNo)
 		{
 		case 0:
-			effectPos = new Vector3(0,0,0);
+			effectPos = Vector3.zero;
 			break;
 		case 1:
 			effectPos = Item1Pos;
@@ -2103,9 +2097,8 @@ public class GameManager : MonoBehaviour {
 	
 	void tapSE()
 	{
-		int iSENo = 0;
 		// The upper bound is exclusive, so this picks tap1 to tapN with N = iTapSENum.
-		iSENo = Random.Range(1,gSEM.iTapSENum + 1);
+		int iSENo = Random.Range(1,gSEM.iTapSENum + 1);
 		AudioManager.instance._SE_PlayVolume("tap" + iSENo, 0.2f, false);// ---------- 再生
 	}
 	#endregion

@@ -31,9 +31,7 @@ public class GameSettingMng : MonoBehaviour {
 		// The start time is written only on first launch; once the key exists it is never
 		// overwritten. Example value: "2024/01/31 09:05" (the format, minutes precision).
 		if(!PlayerPrefs.HasKey("gameStart") ) {
-			System.DateTime dt;
-			dt = System.DateTime.Now;
-			PlayerPrefs.SetString("gameStart", dt.ToString("yyyy/MM/dd HH:mm"));
+			PlayerPrefs.SetString("gameStart", System.DateTime.Now.ToString("yyyy/MM/dd HH:mm"));
 			PlayerPrefs.Save();
 		}
 	}

@@ -23,9 +23,7 @@ public class MainCameraScalable: MonoBehaviour
 		}
 		
 		//Changed Camera Value
-		UnityEngine.Rect Cal_fincalc = calcAspect ( m_Width_Aspect, m_Height_Aspect );
-
-		camera.rect 			= Cal_fincalc;
+		camera.rect 			= calcAspect ( m_Width_Aspect, m_Height_Aspect );
 	}
 	/// <summary>
 	/// 幅＆縦の比からカメラの表示領域を求める
@@ -38,7 +36,7 @@ public class MainCameraScalable: MonoBehaviour
 		float target_aspect = width / height;
 		
 		// そのときのデバイスのアスペクト比
-		float window_aspect = (float)Screen.width / (float)Screen.height;
+		float window_aspect = (float)Screen.width / Screen.height;
 		
 		// This is how the screen compares with 9:16. A 3:4 screen gives 0.75 / 0.5625 = 1.333,
 		// which adds side bars: width 0.75 and x 0.125. A 9:19.5 screen gives about 0.82, which

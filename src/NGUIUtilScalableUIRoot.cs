@@ -60,7 +60,7 @@ public class NGUIUtilScalableUIRoot : MonoBehaviour
 				int height = manualHeight;
 				
 				// Try to either keep the width I've set or keep the height, whichever gives me a bigger picture
-				float val = (float)(Screen.height * manualWidth) / (float)(Screen.width * manualHeight);
+				float val = (float)(Screen.height * manualWidth) / (Screen.width * manualHeight);
 				if (val > 1f) height = (int)(height * val);
 				
 				// Change the values only if they differ to prevent resolution changes from happening

@@ -532,8 +532,7 @@ public class TalkingFrameManager : MonoBehaviour {
 	/// The asset must be non-null; Awake checks this before calling.
 	/// </summary>
 	private string[,] CSVLoad(TextAsset csvtext) {
-		string[,] textarray = SplitCsvGrid(csvtext.text);
-		return textarray;
+		return SplitCsvGrid(csvtext.text);
 	}
 
 	private string[,] SplitCsvGrid(string csvText)

@@ -13,9 +13,7 @@ namespace MyLibrary
 		public static string[,] CSVLoad(TextAsset CsvText, bool DebugFlg = false)
 		{
 			//CSVロード
-			string[,] _LoadText = SplitCsvGrid(CsvText.text);
-			//戻り値を返す
-			return _LoadText;
+			return SplitCsvGrid(CsvText.text);
 		}
 		
 		///<summary>

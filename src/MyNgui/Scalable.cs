@@ -174,9 +174,9 @@ namespace MyNgui
 			if (E_Direction == enumDirection.Vertical)
 			{
 				//現在の解像度
-				float fSplitRatio = (float)Screen.width / (float)Screen.height;
+				float fSplitRatio = (float)Screen.width / Screen.height;
 				//小数点第2位に四捨五入
-				float fCutSplitRatio = (float)MyLibrary.MyMethod.ToHalfAdjust((double)fSplitRatio, 2);
+				float fCutSplitRatio = (float)MyLibrary.MyMethod.ToHalfAdjust(fSplitRatio, 2);
 				
 				// A screen that rounds to the reference ratio needs no shift. Example: 1080 / 1920
 				// = 0.5625 rounds to 0.56, so nothing is changed.
@@ -205,9 +205,9 @@ namespace MyNgui
 			else
 			{
 				//現在の解像度
-				float fSplitRatio = (float)Screen.height / (float)Screen.width;
+				float fSplitRatio = (float)Screen.height / Screen.width;
 				//小数点第2位に四捨五入
-				float fCutSplitRatio = (float)MyLibrary.MyMethod.ToHalfAdjust((double)fSplitRatio, 2);
+				float fCutSplitRatio = (float)MyLibrary.MyMethod.ToHalfAdjust(fSplitRatio, 2);
 				
 				if (fCutSplitRatio != fJudgeScaleHorizontal)
 				{
