@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The class name does not match the file name.
-/// </summary>
 public class AudioManagerBk : MonoBehaviour
 {
 

@@ -1,4 +1,4 @@
-// Components no scene of the project places (jobs 21 to 24), run by their callers from tests/Layouts.
+// Components no scene of the project places, run by their callers from tests/Layouts.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Endings (job 10), the true ending (11) and the gallery (15), played as the player does.
+// Endings, the true ending and the gallery, played as the player does.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Settings (job 12), sound (13), rewards (14) and the debug reset (19), played as the player does.
+// Settings, sound, rewards and the debug reset, played as the player does.
 using System;
 using System.Linq;
 using UnityEngine;
