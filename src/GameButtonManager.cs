@@ -30,9 +30,8 @@ public class GameButtonManager : MonoBehaviour
 		// 数字と文字列の両方が指定されていたら、数字を文字に変換して、配列に入れて、メソッドに渡す
 		if(intArgument != 0 && strArgument != string.Empty)
 		{
-			string intStr = intArgument.ToString();
-			string[] array = {intStr, strArgument};
-			_SetObj.SendMessage(functionName, array);
+			string[] argumentArr = {intArgument.ToString(), strArgument};
+			_SetObj.SendMessage(functionName, argumentArr);
 		}
 		else if(intArgument != 0 || (intArgument == 0 && zeroFlg))
         {

@@ -554,10 +554,10 @@ public class TalkingFrameManager : MonoBehaviour {
 		// cells give 10 rows by 7 columns, and a shorter row leaves null cells.
 		string[,] grid = new string[lines.Length, width -1];
 		for ( uint y = 0; y < lines.Length; y ++ ) {
-			string[] row_stand = SplitCsvLine( lines[ y ] );
+			string[] row = SplitCsvLine( lines[ y ] );
 			
-			for(uint x = 0; x < row_stand.Length - 1; x ++ ) {
-				grid[ y, x ] = row_stand[ x ];
+			for(uint x = 0; x < row.Length - 1; x ++ ) {
+				grid[ y, x ] = row[ x ];
 				
 				// A doubled quote inside a quoted cell becomes a single quote.
 				grid[ y, x ] = grid[ y, x ].Replace( "\"\"", "\"" );
