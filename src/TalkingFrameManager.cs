@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using System.Linq;
-using System.Text.RegularExpressions;
 using MyLibrary;
 
 /// <summary>
@@ -364,11 +362,8 @@ public class TalkingFrameManager : MonoBehaviour {
 		for(int iCnt = 0; iCnt < stLoadTextEDVoice.GetLength(0); iCnt++) {
 			if(stLoadTextEDVoice[iCnt, 0] == iEDNo.ToString() && stLoadTextEDVoice[iCnt, 1] == iEDTextIndex.ToString()) {
 				ViewText(stLoadTextEDVoice[iCnt, 2]);
-				// The pending reopen is cancelled and the gate is opened now, so every tap on an
+				// The gate is opened now (voiceFlgOn drops the pending reopen), so every tap on an
 				// ending line plays its voice at once.
-				if(IsInvoking("voiceFlgOn")) {
-					CancelInvoke("voiceFlgOn");
-				}
 				voiceFlgOn();
 				playVoice("ED/ED" + iEDNo.ToString() + "_" + iEDTextIndex.ToString());
 				iEDTextIndex++;
@@ -529,51 +524,10 @@ public class TalkingFrameManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The asset must be non-null; Awake checks this before calling.
+	/// The asset must be non-null; Awake checks this before calling. Read by the project's CSV
+	/// loader: each row is one line, the trailing empty column dropped.
 	/// </summary>
 	private string[,] CSVLoad(TextAsset csvtext) {
-		return SplitCsvGrid(csvtext.text);
-	}
-
-	private string[,] SplitCsvGrid(string csvText)
-	{
-		// Rows are split on '\n'; CR and the final newline are dropped, so CRLF and LF files, with
-		// or without the final newline, give the same rows.
-		string[] lines = csvText.Replace("\r", "").TrimEnd('\n').Split("\n"[0]);
-
-		int width = 0;
-		for(var i = 0; i < lines.Length; i++)
-		{
-			string[] cells = SplitCsvLine(lines[i]);
-			// The width comes from the widest line.
-			width =  Mathf.Max(width, cells.Length);
-		}
-
-
-		// Each line gives one empty cell past its end, which is dropped: 10 lines of at most 7
-		// cells give 10 rows by 7 columns, and a shorter row leaves null cells.
-		string[,] grid = new string[lines.Length, width -1];
-		for ( uint y = 0; y < lines.Length; y ++ ) {
-			string[] row = SplitCsvLine( lines[ y ] );
-			
-			for(uint x = 0; x < row.Length - 1; x ++ ) {
-				grid[ y, x ] = row[ x ];
-				
-				// A doubled quote inside a quoted cell becomes a single quote.
-				grid[ y, x ] = grid[ y, x ].Replace( "\"\"", "\"" );
-			}
-		}
-		
-		return grid;
-	}
-
-	private string[] SplitCsvLine( string line )
-	{
-		// An empty cell is matched by a zero-width lookahead and yields "", and so is the line's
-		// end. A quoted cell may contain commas. Group 1 is the first explicit capture, x.
-		return (from System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches( line,
-			"(((?<x>(?=[,\\r\\n]|$))|\"(?<x>([^\"]|\"\")+)\"|(?<x>[^,\\r\\n]+)),?)",
-			System.Text.RegularExpressions.RegexOptions.ExplicitCapture )
-		        select m.Groups[ 1 ].Value).ToArray();
+		return MyCSVLoad.CSVLoad(csvtext);
 	}
 }
